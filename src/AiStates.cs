@@ -1,0 +1,6 @@
+public enum AiStates
+{
+    Idle,
+    Attack,
+	nul
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DemoRequirement : MonoBehaviour
+{
+    public string Requirement;
+}

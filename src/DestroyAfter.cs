@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DestroyAfter : MonoBehaviour
+{
+    public float destroyAfter = 15;
+
+    void Start()
+    {
+        Destroy(this.gameObject, destroyAfter);
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LevelRequirement : MonoBehaviour
+{
+	public int Level;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class OpenLinkAndQuit : MonoBehaviour {
+
+	public void Open(string url)
+    {
+		Application.OpenURL(url);
+        Application.Quit();
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+public enum PressedKeyCode
+{
+    SpeedUpPressed,
+    SpeedDownPressed,
+    ForwardPressed,
+    BackPressed,
+    LeftPressed,
+    RightPressed,
+    TurnLeftPressed,
+    TurnRightPressed
+}

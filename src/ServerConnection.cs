@@ -1,0 +1,9 @@
+/// <summary>
+/// Available server (type) names.
+/// </summary>
+public enum ServerConnection
+{
+    MasterServer,
+    GameServer,
+    NameServer
+};

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace ZALVITIA
+{
+    public class Rotator : MonoBehaviour
+    {
+        public float rotationSpeed = 55.0f;
+        public float direction = 1.0f;
+        public Vector3 upVec = Vector3.up;
+
+        void Update()
+        {
+            transform.Rotate(upVec * Time.deltaTime * rotationSpeed * direction);
+        }
+    }
+}
