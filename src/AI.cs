@@ -167,7 +167,7 @@ public class AI : MonoBehaviour {
 
         if (RoomMultiplayerMenu.instance)
         {
-            if (AmmoDisplay.instance.mode == AmmoDisplayMode.Human)
+            if (AmmoDisplay.instance.mode == AmmoDisplayMode.Player)
             {
                 // Check for player in  AggroRadius
                 if (Vector3.Distance(player.transform.position, transform.position) <= AggroRadius)
@@ -229,7 +229,7 @@ public class AI : MonoBehaviour {
             state = States.Idle;
             return;    
         }
-        else if (AmmoDisplay.instance.mode == AmmoDisplayMode.Human && !objectToAttack.CompareTag("Player"))
+        else if (AmmoDisplay.instance.mode == AmmoDisplayMode.Player && !objectToAttack.CompareTag("Player"))
         {
             objectToAttack = null;
             state = States.Idle;
@@ -457,6 +457,8 @@ public class AI : MonoBehaviour {
         if (health <= 0)
             return;
 
+        health -= dmg;
+        if (health <= 0) { StartCoroutine(FuckingDieMotherfucker()); return; }
         state = States.nul;
 
         animation.Stop();

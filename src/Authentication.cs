@@ -162,7 +162,7 @@ public class Authentication : MonoBehaviour
                                 form3.AddField("gamesWon", MyAccount.gamesWon);
                                 form3.AddField("gamesLost", MyAccount.gamesLost);
                                 form3.AddField("zombieKills", MyAccount.zombieKills);
-                                form3.AddField("botkills", MyAccount.botkills);
+                                form3.AddField("botKills", MyAccount.botkills);
                                 WWW www3 = new WWW(NameServer + "push.php", form3);
                                 yield return www3;
                                 if (!string.IsNullOrEmpty(www3.error))

@@ -291,12 +291,12 @@ bool connectingToRoom = false;
 
         RoomOptions roomOptions = new RoomOptions();
 
-        if (gameMode == "YouVsBot")
+        if (gameMode == "YouVsBots")
         {
             roomOptions.maxPlayers = 12;
         }
 
-        else roomOptions.maxPlayers = (byte)maxPlayers;
+        else roomOptions.maxPlayers = (byte)maxPlayersOptions[maxPlayers];
 
         roomOptions.isOpen = true;
         roomOptions.isVisible = true;
@@ -312,6 +312,8 @@ bool connectingToRoom = false;
     // ==================================================
     // ============================== PROTECTED - FADE SCREEN
     // ==================================================
+    void OnGUI() { FadeScreen(); }
+
     void FadeScreen()
     {
         if (connectingToRoom)

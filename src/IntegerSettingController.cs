@@ -14,7 +14,7 @@ public class IntegerSettingController : MonoBehaviour
 
 	public void Next()
 	{
-		if (type == SettingType.Time)
+		if (type == SettingType.RoundTime)
 		{
 			if (ConnectMenu.instance.roundDuration + 1 <= ConnectMenu.instance.timeOptions.Count - 1)
 			{
@@ -30,7 +30,7 @@ public class IntegerSettingController : MonoBehaviour
 
 	public void Previous()
 	{
-		if (type == SettingType.Time)
+		if (type == SettingType.RoundTime)
 		{
 			if (ConnectMenu.instance.roundDuration - 1 >= 0)
 			{
@@ -46,7 +46,7 @@ public class IntegerSettingController : MonoBehaviour
 
 	public void Feed()
 	{
-		if (type == SettingType.Time)
+		if (type == SettingType.RoundTime)
 		{
 			text.text = ConnectMenu.instance.timeOptions [ConnectMenu.instance.roundDuration].ToString ();
 		} else

@@ -19,7 +19,10 @@ public class NameplateBehaviour : MonoBehaviour {
 				return;
 			}
 			try{
-				
+				transform.position = Camera.main.WorldToScreenPoint(controller.position + Vector3.up * 2f);
+				PhotonPlayer owner = controller.GetComponent<PlayerNetworkController>().photonView.owner;
+				playername.text = owner.name;
+				rankSprite.sprite = GameResources.instance.GetRankSpriteByLevel((int)owner.customProperties["level"]);
 			}catch{
 				return;
 			}

@@ -38,7 +38,7 @@ public class SetGameModeButton : MonoBehaviour, IPointerClickHandler {
 			LobbyInterface.instance.youvsbotMaxPlayers.gameObject.SetActive(false);
 
 		}
-		PlayerPrefs.SetString("LastMpMode",ModeToSet);
+		PlayerPrefs.SetString("LastMode",ModeToSet);
 
 	}
 }

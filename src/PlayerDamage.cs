@@ -1,0 +1,97 @@
+/*
+ * The player's health. Damage from hit boxes, kill zones and destroyed vehicles (TotalDamage) and
+ * from bots (ICEDoDamage) reaches every copy of the player by RPC. A hit that kills is credited on
+ * the client that dealt it, the way Bullet credits bot kills: Kills property, account kills,
+ * experience and, in TDM, the killer's team score. At zero health every copy leaves the survivors
+ * list; the owner counts a death, shows the team choice and removes the player over the network.
+ * With no room (singleplayer) the damage is applied here and the player object destroyed at zero.
+ */
+using UnityEngine;
+
+public class PlayerDamage : Photon.MonoBehaviour {
+	public float currentHp = 100f;
+
+	public void TotalDamage(float damage) {
+		if (currentHp <= 0) {
+			return;
+		}
+		if (PhotonNetwork.room == null) {
+			GetPlayerDamage(damage);
+			return;
+		}
+		if (!photonView.isMine && currentHp - damage <= 0) {
+			CreditKill();
+		}
+		photonView.RPC("GetPlayerDamage", PhotonTargets.All, damage);
+	}
+
+	// Bots are run by the master client, so their hits count there only.
+	public void ICEDoDamage(float damage) {
+		if (currentHp <= 0) {
+			return;
+		}
+		if (PhotonNetwork.room == null) {
+			GetPlayerDamage(damage);
+		} else if (PhotonNetwork.isMasterClient) {
+			photonView.RPC("GetPlayerDamage", PhotonTargets.All, damage);
+		}
+	}
+
+	void CreditKill() {
+		GameResources.instance.GetExp(GameResources.instance.ExpForKill);
+		Authentication.instance.MyAccount.kills++;
+
+		object kills = PhotonNetwork.player.customProperties["Kills"];
+		int valueIncrease = (kills == null ? 0 : (int)kills) + 1;
+		PhotonNetwork.player.customProperties["Kills"] = valueIncrease;
+		ExitGames.Client.Photon.Hashtable playerProperties = new ExitGames.Client.Photon.Hashtable();
+		playerProperties["Kills"] = valueIncrease;
+		PhotonNetwork.player.SetCustomProperties(playerProperties);
+
+		string myTeam = (string)PhotonNetwork.player.customProperties["TeamName"];
+		if ((string)PhotonNetwork.room.customProperties["GameMode"] == "TDM" && GetComponent<PlayerNetworkController>().playerTeam != myTeam) {
+			string key = myTeam == RoomMultiplayerMenu.instance.team_1.teamName ? "Team1Score" : "Team2Score";
+			ExitGames.Client.Photon.Hashtable roomProperties = new ExitGames.Client.Photon.Hashtable();
+			roomProperties[key] = (int)PhotonNetwork.room.customProperties[key] + 1;
+			PhotonNetwork.room.SetCustomProperties(roomProperties);
+		}
+	}
+
+	[PunRPC]
+	void GetPlayerDamage(float damage) {
+		if (currentHp <= 0) {
+			return;
+		}
+		currentHp -= damage;
+		if (currentHp > 0) {
+			return;
+		}
+		if (WaveHumanSpectatorManager.instance) {
+			WaveHumanSpectatorManager.instance.PlayerDied(gameObject);
+		}
+		if (PhotonNetwork.room == null) {
+			Destroy(gameObject);
+			return;
+		}
+		if (!photonView.isMine) {
+			return;
+		}
+
+		object deaths = PhotonNetwork.player.customProperties["Deaths"];
+		int valueIncrease = (deaths == null ? 0 : (int)deaths) + 1;
+		PhotonNetwork.player.customProperties["Deaths"] = valueIncrease;
+		ExitGames.Client.Photon.Hashtable playerProperties = new ExitGames.Client.Photon.Hashtable();
+		playerProperties["Deaths"] = valueIncrease;
+		PhotonNetwork.player.SetCustomProperties(playerProperties);
+		Authentication.instance.MyAccount.deaths++;
+
+		// A driver killed with the vehicle gets the mouse look back for the next life.
+		if (AmmoDisplay.instance && AmmoDisplay.instance.mode == AmmoDisplayMode.Vehicle) {
+			Settings.instance.Sensitivity = Settings.instance.OriginalSensitivity;
+		}
+		RoomMultiplayerMenu.instance.Player = null;
+		IngameInterface.instance.FeedScoreboard();
+		IngameInterface.instance.SetScreen(1);
+		PhotonNetwork.Destroy(gameObject);
+	}
+}
