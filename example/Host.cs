@@ -7,7 +7,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
-using ExitGames.Client.Photon;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -241,6 +241,7 @@ public static class Host {
 		if (v is Delegate || v is UnityEngine.Events.UnityEventBase) return v.GetType().Name;
 		Type t = v.GetType();
 		if (t.IsPrimitive || t.IsEnum || v is decimal) return Convert.ToString(v, C);
+		if (t.IsValueType) return v.ToString();
 		if (depth > 1) return t.Name;
 		if (v is IDictionary d) {
 			List<string> kv = new List<string>();
@@ -251,7 +252,7 @@ public static class Host {
 			List<string> l = items.Cast<object>().Select(x => Format(x, depth + 1)).ToList();
 			return "[" + string.Join(", ", l.Take(12)) + (l.Count > 12 ? ", ... (" + l.Count + ")" : "") + "]";
 		}
-		if (t.IsValueType || !t.IsSerializable) return v.ToString();
+		if (!t.IsSerializable) return v.ToString();
 		return "{" + string.Join(", ", t.GetFields(BindingFlags.Public | BindingFlags.Instance).Select(f => f.Name + "=" + Format(f.GetValue(v), depth + 1))) + "}";
 	}
 

@@ -48,7 +48,7 @@ public static class MenuScenes {
 		});
 	}
 
-	public static void Login() {
+	public static void LoginScene() {
 		EventSystemRoot();
 		// The sign-in and welcome panels come first: the welcome panel's Start makes the default guest.
 		GameObject canvas = Root("Canvas");
@@ -100,7 +100,7 @@ public static class MenuScenes {
 		Lobby(false);
 	}
 
-	public static void Main() {
+	public static void MainScene() {
 		EventSystemRoot();
 		Lobby(true);
 		GameObject guard = Root("SiteLock");
@@ -240,7 +240,7 @@ public static class MenuScenes {
 		Wire("Next", mp.transform, mp, "Next");
 		Wire("Previous", mp.transform, mp, "Previous");
 		li.MatchName = Build.Field("RoomName", cr);
-		li.MatchName.onEndEdit.AddPersistentListener(li, "SetMapName");
+		li.MatchName.onEndEdit.AddListener(text => li.SetMapName());
 		li.MatchPassword = Build.Field("Password", cr);
 		Menu("CreateRoom", cr, ButtonAction.CreateRoom, "create");
 

@@ -11,8 +11,8 @@ public static class Scenes {
 		Names.Clear();
 		Prefabs.RegisterAll();
 		MenuScenes.RegisterPrefabs();
-		Register("LOGIN", MenuScenes.Login);
-		Register("Main", MenuScenes.Main);
+		Register("LOGIN", MenuScenes.LoginScene);
+		Register("Main", MenuScenes.MainScene);
 		foreach (string map in Maps) {
 			string name = map;
 			Register(name, () => MapScene.Build(name));

@@ -20,7 +20,6 @@ public class RoomOptions {
 }
 
 public class TypedLobby {
-	public string Name = "";
 	public static readonly TypedLobby Default = new TypedLobby();
 }
 
@@ -48,8 +47,6 @@ public class PhotonStream {
 
 	public bool isWriting { get; private set; }
 	public bool isReading { get { return !isWriting; } }
-	public int Count { get { return values.Count; } }
 	public void SendNext(object value) { if (isWriting) values.Add(value); }
 	public object ReceiveNext() { return isReading && next < values.Count ? values[next++] : null; }
-	public object[] ToArray() { return values.ToArray(); }
 }

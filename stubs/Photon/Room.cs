@@ -21,8 +21,6 @@ public class RoomInfo {
 	public bool visible { get; internal set; } = true;
 	public Hashtable customProperties { get; } = new Hashtable();
 	public Hashtable CustomProperties { get { return customProperties; } }
-
-	public override string ToString() { return "Room: '" + name + "' " + players.Count + "/" + maxPlayers; }
 }
 
 public class Room : RoomInfo {
