@@ -111,26 +111,44 @@ public static class Host {
 		return go;
 	}
 
-	// As GameObject.Find takes a path; an inactive object is found from its active root.
+	// As GameObject.Find takes a path; an inactive object is found from its active root, and NAME[n]
+	// is the n-th of the children so named (as show and inspect print them).
 	static GameObject Find(string path) {
-		GameObject go = GameObject.Find(path);
+		GameObject go = path.Contains("[") ? null : GameObject.Find(path);
 		if (go != null) return go;
-		string[] parts = path.Trim('/').Split(new[] { '/' }, 2);
+		string[] parts = path.Trim('/').Split('/');
 		foreach (Transform root in Roots()) {
-			if (root.name != parts[0]) continue;
-			Transform t = parts.Length == 1 ? root : root.Find(parts[1]);
+			Transform t = Named(new[] { root }, parts[0]);
+			for (int i = 1; t != null && i < parts.Length; i++) t = Named(t.Cast<Transform>(), parts[i]);
 			if (t != null) return t.gameObject;
 		}
 		return null;
 	}
 
+	static Transform Named(IEnumerable<Transform> ts, string part) {
+		int n = 1, b = part.LastIndexOf('[');
+		if (b > 0 && part.EndsWith("]") && int.TryParse(part.Substring(b + 1, part.Length - b - 2), out n)) part = part.Substring(0, b);
+		return ts.Where(t => t.name == part).Skip(n - 1).FirstOrDefault();
+	}
+
+	// The roots of the active objects, and the roots seen so (an inactive root is not found otherwise).
+	static readonly List<Transform> seenRoots = new List<Transform>();
 	static IEnumerable<Transform> Roots() {
-		return Object.FindObjectsOfType<Transform>().Select(t => t.root).Distinct();
+		seenRoots.RemoveAll(t => t == null);
+		foreach (Transform t in Object.FindObjectsOfType<Transform>()) if (!seenRoots.Contains(t.root)) seenRoots.Add(t.root);
+		return seenRoots.ToArray();
 	}
 
 	static string PathOf(Transform t) {
-		string p = t.name;
-		for (t = t.parent; t != null; t = t.parent) p = t.name + "/" + p;
+		string p = null;
+		for (; t != null; t = t.parent) {
+			string name = t.name;
+			if (t.parent != null) {
+				List<Transform> same = t.parent.Cast<Transform>().Where(c => c.name == t.name).ToList();
+				if (same.Count > 1) name += "[" + (same.IndexOf(t) + 1) + "]";
+			}
+			p = p == null ? name : name + "/" + p;
+		}
 		return p;
 	}
 
@@ -183,7 +201,7 @@ public static class Host {
 		throw new PathException("unknown key " + name);
 	}
 
-	// The active texts and input fields under go (or in every scene root), each with its path.
+	// The active texts, input fields and buttons under go (or in every scene root), each with its path.
 	static string Show(GameObject go) {
 		StringBuilder sb = new StringBuilder();
 		if (go != null && !go.activeInHierarchy) return PathOf(go.transform) + " is not active";
@@ -197,6 +215,7 @@ public static class Host {
 		if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) sb.AppendLine(PathOf(t) + ": " + OneLine(text.text));
 		InputField field = t.GetComponent<InputField>();
 		if (field != null) sb.AppendLine(PathOf(t) + " [field]: " + OneLine(field.text));
+		else if (t.GetComponents<IPointerClickHandler>().Any(h => !(h is Behaviour b) || b.enabled)) sb.AppendLine(PathOf(t) + " [button]");
 		foreach (Transform c in t) ShowTexts(c, sb);
 	}
 
@@ -258,7 +277,15 @@ public static class Host {
 
 	// The network stand-in's other players.
 	static string Remote(string[] w) {
-		string usage = "usage: remote open REGION ROOM MAP MODE [MAXPLAYERS] [KEY=VALUE ...] [PLAYER ...] | join NAME TEAM | set NAME KEY VALUE | spawn NAME X Y Z | leave NAME";
+		string usage = "usage: remote open REGION ROOM MAP MODE [MAXPLAYERS] [KEY=VALUE ...] [PLAYER ...] | join NAME TEAM | set NAME KEY VALUE | spawn NAME X Y Z | leave NAME | room";
+		if (w.Length == 2 && w[1] == "room") {
+			Room r = PhotonNetwork.room;
+			if (r == null) return "not in a room";
+			string text = r.name + " " + r.playerCount + "/" + r.maxPlayers + " " + Format(r.customProperties, 0);
+			foreach (PhotonPlayer pl in PhotonNetwork.playerList)
+				text += "\n  " + pl.name + (pl.isLocal ? " (local)" : "") + (pl.isMasterClient ? " (master)" : "") + " " + Format(pl.customProperties, 0);
+			return text;
+		}
 		if (w.Length < 3) return usage;
 		if (w[1] == "open") {
 			if (w.Length < 6) return usage;

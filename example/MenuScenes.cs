@@ -216,11 +216,8 @@ public static class MenuScenes {
 		Transform cr = li.Create.transform;
 		Transform modes = Build.Obj("Modes", cr).transform;
 		foreach (string mode in new[] { "DM", "TDM", "Survival", "YouVsBots" }) {
-			GameObject m = Build.Obj(mode, modes);
-			m.AddComponent<Image>();
-			m.AddComponent<SetGameModeButton>().ModeToSet = mode;
-			m.GetComponent<MenuButton>().action = ButtonAction.None;
-			m.GetComponent<MenuButton>().kind = "mode";
+			MenuButton m = Menu(mode, modes, ButtonAction.None, "mode");
+			m.gameObject.AddComponent<SetGameModeButton>().ModeToSet = mode;
 		}
 		Transform map = Build.Obj("Map", cr).transform;
 		li.MapName = Build.Text("Name", map);
@@ -303,10 +300,11 @@ public static class MenuScenes {
 
 	static MenuButton Menu(string name, Transform parent, ButtonAction action, string kind) {
 		GameObject go = Build.Obj(name, parent);
-		go.AddComponent<Image>();
+		go.AddComponent<Image>().color = Color.gray;
 		MenuButton b = go.AddComponent<MenuButton>();
 		b.action = action;
 		b.kind = kind;
+		b.SelectedColor = Color.yellow;
 		return b;
 	}
 

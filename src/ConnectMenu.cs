@@ -313,7 +313,6 @@ bool connectingToRoom = false;
     // ============================== PROTECTED - FADE SCREEN
     // ==================================================
     void OnGUI() { FadeScreen(); }
-
     void FadeScreen()
     {
         if (connectingToRoom)

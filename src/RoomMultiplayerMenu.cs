@@ -57,11 +57,10 @@ public class RoomMultiplayerMenu : MonoBehaviour {
 		}
 		team1Score = ToInt(PhotonNetwork.room.customProperties["Team1Score"]);
 		team2Score = ToInt(PhotonNetwork.room.customProperties["Team2Score"]);
-		int bestKills = 0;
-		leadingPlayer = string.Empty;
+		int bestKills = -1;
 		foreach (PhotonPlayer p in PhotonNetwork.playerList) {
 			int kills = ToInt(p.customProperties["Kills"]);
-			if (leadingPlayer == string.Empty || kills > bestKills) {
+			if (kills > bestKills) {
 				leadingPlayer = p.name;
 				bestKills = kills;
 			}
