@@ -22,6 +22,10 @@ public static class Host {
 	static readonly CultureInfo C = CultureInfo.InvariantCulture;
 	static readonly Dictionary<string, PhotonPlayer> others = new Dictionary<string, PhotonPlayer>();
 
+	static Host() {
+		EngineHost.Resetting += () => { others.Clear(); seenRoots.Clear(); };
+	}
+
 	// Steps frames of 1/60 s for that many seconds, as fast as they run.
 	public static void Frames(float seconds) {
 		int n = Math.Max(1, (int)Math.Round(seconds * 60));
@@ -31,8 +35,9 @@ public static class Host {
 	public static string Execute(string line) {
 		string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0 || w[0].StartsWith("#")) return "";
+		string cmd = w[0].ToLowerInvariant();
 		try {
-			switch (w[0].ToLowerInvariant()) {
+			switch (cmd) {
 			case "click": return Pointer(w, (go, d) => Click(go, d));
 			case "enter": return Pointer(w, (go, d) => Send<IPointerEnterHandler>(go, h => h.OnPointerEnter(d)));
 			case "exit": return Pointer(w, (go, d) => Send<IPointerExitHandler>(go, h => h.OnPointerExit(d)));
@@ -54,10 +59,10 @@ public static class Host {
 			case "key":
 			case "hold":
 			case "release": {
-				if (w.Length < 2) return "usage: " + w[0] + " NAME";
+				if (w.Length < 2) return "usage: " + cmd + " NAME";
 				KeyCode key = Key(Rest(line, 1).ToLowerInvariant());
-				if (w[0] == "key") EngineInput.PressKey(key);
-				else EngineInput.SetKey(key, w[0] == "hold");
+				if (cmd == "key") EngineInput.PressKey(key);
+				else EngineInput.SetKey(key, cmd == "hold");
 				return "";
 			}
 			case "mouse":
@@ -322,7 +327,8 @@ public static class Host {
 			return w[2] + " joined " + PhotonNetwork.room.name;
 		}
 		PhotonPlayer p;
-		if (!others.TryGetValue(w[2], out p)) return "no remote player " + w[2];
+		if (!others.TryGetValue(w[2], out p)) p = PhotonNetwork.otherPlayers.FirstOrDefault(o => o.name == w[2]);
+		if (p == null) return "no remote player " + w[2] + " in the local room";
 		switch (w[1]) {
 		case "set": {
 			if (w.Length < 5) return usage;

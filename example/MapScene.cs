@@ -138,7 +138,7 @@ public static class MapScene {
 		MultiplayerWaveManager wm = waves.AddComponent<MultiplayerWaveManager>();
 		wm.timeBetweenWaves = 10;
 		wm.waveSpawnPoints = new List<Transform>();
-		for (int i = 0; i < 3; i++) wm.waveSpawnPoints.Add(Prefabs.Child(waves, "Spawn" + (i + 1), 50 + 10 * i, 1, 60).transform);
+		for (int i = 0; i < 3; i++) wm.waveSpawnPoints.Add(Prefabs.Child(waves, "Spawn" + (i + 1), 40 + 10 * i, 1, 40).transform);
 		wm.aiAlive = new List<GameObject>();
 		wm.zombieWaves = new List<Wave>();
 		foreach (XmlSaveWaves saved in savedWaves) {
@@ -193,7 +193,7 @@ public static class MapScene {
 	// The world: props, the ladder, the kill zone and the mines; returns the marker's flag.
 	static GameObject World(System.Func<string, GameObject> root, string mapName) {
 		GameObject props = root("Props");
-		GameObject flag = Prefabs.Child(props, "Flag", 40, 0, 40);
+		GameObject flag = Prefabs.Child(props, "Flag", 30, 0, 50);
 		Prefabs.Box(flag, new Vector3(0, 1.5f, 0), new Vector3(0.4f, 3, 0.4f));
 		Prefabs.Child(props, "Windmill", 20, 3, 40).AddComponent<ZALVITIA.Rotator>();
 		GameObject water = Prefabs.Child(props, "Water", 60, 0, 40);
@@ -225,7 +225,7 @@ public static class MapScene {
 
 		GameObject mines = root("Mines");
 		Mine(mines, "Mine1", 70, 7.5f);
-		Mine(mines, "Mine2", 10, 24);
+		Mine(mines, "Mine2", 10, 45);
 		return flag;
 	}
 

@@ -50,12 +50,12 @@ public static class MenuScenes {
 
 	public static void LoginScene() {
 		EventSystemRoot();
-		// The sign-in and welcome panels come first: the welcome panel's Start makes the default guest.
+		Authentication auth = Persistent();
+		// The welcome panel is up from the start (its Start makes the default guest), the login panel over it.
 		GameObject canvas = Root("Canvas");
 		canvas.AddComponent<Canvas>();
 		UIHandler ui = canvas.AddComponent<UIHandler>();
 		canvas.AddComponent<MenuButtonHandler>();
-		Authentication auth = Persistent();
 
 		GameObject login = Build.Obj("Login", canvas.transform);
 		LoginInterface li = login.AddComponent<LoginInterface>();
@@ -118,6 +118,7 @@ public static class MenuScenes {
 		GameObject a = Root("Authentication");
 		Authentication auth = a.AddComponent<Authentication>();
 		auth.possibleGuestNames = new List<string> { "Rookie", "Ghost", "Maverick", "Viper", "Falcon", "Nomad" };
+		// The account in use until a guest is made or a login succeeds: a guest, so nothing is pushed for it.
 		auth.MyAccount = new Account { IsGuest = true };
 		a.SetActive(true);
 

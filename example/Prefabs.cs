@@ -127,8 +127,8 @@ public static class Prefabs {
 			NavMeshAgent agent = go.AddComponent<NavMeshAgent>();
 			agent.speed = 3;
 			agent.stoppingDistance = guns ? 8 : 1.5f;
-			Box(go, new Vector3(0, -0.2f, 0), new Vector3(0.8f, 1.6f, 0.8f));
-			Box(Child(go, "Bone.003", 0, 0.8f, 0), Vector3.zero, new Vector3(0.5f, 0.4f, 0.5f));
+			Box(go, new Vector3(0, -0.1f, 0), new Vector3(0.8f, 1.8f, 0.8f));
+			Box(Child(go, "Bone.003", 0, 1, 0), Vector3.zero, new Vector3(0.5f, 0.4f, 0.5f));
 			Animation anim = go.AddComponent<Animation>();
 			MultiplayerAi ai = go.AddComponent<MultiplayerAi>();
 			ai.animation = anim;
@@ -220,7 +220,7 @@ public static class Prefabs {
 
 	static WalkClip Walk(Animation anim) {
 		WalkClip c = Fill(new WalkClip(), anim, "Walk", 1, WrapMode.Loop);
-		c.walkSpeed = 2;
+		c.walkSpeed = 3;
 		return c;
 	}
 
@@ -256,7 +256,7 @@ public static class Prefabs {
 					wc.radius = 0.4f;
 					v.Wheels.Add(new Wheel { collider = wc, Model = Child(w, "Model", 0, 0, 0), HasTraction = z < 0 });
 				}
-			GameObject turret = Child(go, "Turret", 0, 2.2f, 0);
+			GameObject turret = Child(go, "Turret", 0, 2.05f, 0);
 			v.turret = turret.transform;
 			Transform muzzle = Child(turret, "Muzzle", 0, 0, 3.2f).transform;
 			v.Weapons.Add(new VehicleWeaponSet { Cooldown = 0.2f, ShootPos = new[] { muzzle }, Projectile = bullet, clip = Sound("TankGun", 0.3f) });

@@ -8,9 +8,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-public class MenuTests : GameTest {
-	// ---- the player's ways in: the example's scenes and commands
-
+// The player's ways into the menus (the example's scenes and commands) and the sign-in stand-in, asked directly.
+public abstract class MenuTest : GameTest {
 	protected static void Start() {
 		Scenes.RegisterAll();
 		Application.LoadLevel("LOGIN");
@@ -35,19 +34,18 @@ public class MenuTests : GameTest {
 		Assert.Equal("", Host.Execute("type " + path + " " + text));
 	}
 
-	// As a guest, through a region, into the lobby (scene Main).
-	protected static void Lobby(string region = "EU") {
+	// As a guest, through region EU, into the lobby (scene Main); the remote commands run first (other players' rooms).
+	protected static void Lobby(params string[] remote) {
 		Start();
+		foreach (string command in remote) Assert.StartsWith("room ", Host.Execute("remote " + command));
 		Click("Canvas/Login/Main/Guest");
-		Click("Canvas/UserInfo/Regions/" + region);
+		Click("Canvas/UserInfo/Regions/EU");
 		Assert.True(Until(() => Application.loadedLevelName == "Main"));
 		Frames(2);
 	}
 
 	protected static string Popup { get { return Feedback.instance.FeedbackObj.activeSelf ? Feedback.instance.FeedbackText.text : null; } }
 	protected static Account Me { get { return Authentication.instance.MyAccount; } }
-
-	// ---- the sign-in stand-in, asked directly
 
 	protected static string NewUser() {
 		return "u" + Guid.NewGuid().ToString("N").Substring(0, 10) + "@mail.example";
@@ -84,8 +82,25 @@ public class MenuTests : GameTest {
 		Assert.True(Until(() => !LoginInterface.instance.gameObject.activeSelf));
 	}
 
-	// ---- the jobs
+	// Fills the register form and sends it.
+	protected static void Register(string user, string password, string confirm) {
+		if (LoginInterface.instance.Main.activeSelf) Click("Canvas/Login/Main/Register");
+		Type("Canvas/Login/Register/Email", user);
+		Type("Canvas/Login/Register/Password", password);
+		Type("Canvas/Login/Register/Confirm", confirm);
+		Click("Canvas/Login/Register/Create");
+	}
 
+	protected static MatchSpot Spot(string room) {
+		return LobbyInterface.instance.FindMatchScrollRectContent.GetComponentsInChildren<MatchSpot>().FirstOrDefault(s => s.room.name == room);
+	}
+
+	protected static string[] Loadout() {
+		return ConnectMenu.instance.Loadout.Select(w => w.Name).ToArray();
+	}
+}
+
+public class MenuTests : MenuTest {
 	[Fact]
 	public void Job01_PlayAsGuest() {
 		PlayerPrefs.SetString("CustomName", "Ace");
@@ -116,11 +131,7 @@ public class MenuTests : GameTest {
 		PlayerPrefs.SetInt("Kills", 5);
 		Start();
 		string user = NewUser();
-		Click("Canvas/Login/Main/Register");
-		Type("Canvas/Login/Register/Email", user);
-		Type("Canvas/Login/Register/Password", "pw1");
-		Type("Canvas/Login/Register/Confirm", "pw1");
-		Click("Canvas/Login/Register/Create");
+		Register(user, "pw1", "pw1");
 		Assert.True(Until(() => LoginInterface.instance.Feedback.text == "Account created!\nLogging in automatically..."));
 		Assert.False(LoginInterface.instance.Register.activeSelf);
 		Click("Canvas/Login/Keep");
@@ -188,12 +199,8 @@ public class MenuTests : GameTest {
 
 	[Fact]
 	public void Job07_ConnectToRegion() {
-		Start();
-		Host.Execute("remote open eu Busy Desert DM 8 Ann Bob");
-		Click("Canvas/Login/Main/Guest");
-		Click("Canvas/UserInfo/Regions/EU");
-		Assert.True(Until(() => Application.loadedLevelName == "Main"));
-		Frames(2);
+		ConnectMenu.chooseserve = false;
+		Lobby("open eu Busy Desert DM 8 Ann Bob");
 		Assert.Equal("Europe", ConnectMenu.instance.regionConnected);
 		Assert.True(LobbyInterface.instance.Find.activeSelf);
 		Assert.Equal("> Lobby -> Europe", LobbyInterface.instance.LobbyInfo.text);
@@ -214,7 +221,7 @@ public class MenuTests : GameTest {
 		PlayerPrefs.SetInt("first_time", 1);
 		for (int i = 0; i < 5; i++) PlayerPrefs.SetInt("loadoutslot_" + i, i == 1 || i == 2 ? i : -1);
 		Lobby();
-		Assert.Equal(new[] { "Rifle", "Shotgun" }, ConnectMenu.instance.Loadout.Select(w => w.Name));
+		Assert.Equal(new[] { "Rifle", "Shotgun" }, Loadout());
 		Click("Lobby/Menu/Loadout");
 		Frames(1);
 		Click("Lobby/Loadout/Shotgun");
@@ -222,7 +229,7 @@ public class MenuTests : GameTest {
 		Assert.Equal(-1, PlayerPrefs.GetInt("loadoutslot_2"));
 		Assert.Equal(0, PlayerPrefs.GetInt("loadoutslot_0"));
 		Restart();
-		Assert.Equal(new[] { "Pistol", "Rifle" }, ConnectMenu.instance.Loadout.Select(w => w.Name));
+		Assert.Equal(new[] { "Pistol", "Rifle" }, Loadout());
 	}
 
 	[Fact]
@@ -253,17 +260,9 @@ public class MenuTests : GameTest {
 		Assert.Equal(1, room.customProperties["Version"]);
 	}
 
-	protected static MatchSpot Spot(string room) {
-		return LobbyInterface.instance.FindMatchScrollRectContent.GetComponentsInChildren<MatchSpot>().FirstOrDefault(s => s.room.name == room);
-	}
-
 	[Fact]
 	public void Job10_FindAndJoinMatch() {
-		Start();
-		Host.Execute("remote open eu Open Desert DM");
-		Host.Execute("remote open eu Locked Village DM Password=secret");
-		Host.Execute("remote open eu Elsewhere Moon DM");
-		Lobby();
+		Lobby("open eu Open Desert DM", "open eu Locked Village DM Password=secret", "open eu Elsewhere Moon DM");
 		Assert.True(Until(() => Spot("Open") != null && Spot("Locked") != null));
 		Assert.Null(Spot("Elsewhere"));
 		Assert.Equal("1/8", Spot("Open").Players.text);
@@ -274,7 +273,7 @@ public class MenuTests : GameTest {
 		Assert.Equal(Color.yellow, image.color);
 		Spot("Open").OnPointerExit(new PointerEventData(EventSystem.current));
 		Assert.Equal(Color.white, image.color);
-		Host.Execute("remote open eu Late Harbor DM");
+		Assert.StartsWith("room ", Host.Execute("remote open eu Late Harbor DM"));
 		Frames(1);
 		Click("Lobby/Find/Refresh");
 		Frames(1);
@@ -353,27 +352,29 @@ public class MenuTests : GameTest {
 		Click("Feedback/Popup/Close");
 		Assert.Null(Popup);
 
-		GameObject hud = new GameObject("Hud");
+		// The in-game banner and info line, as a map scene holds them.
+		GameObject hud = new GameObject("Hud"), line = new GameObject("Line"), info = new GameObject("Info");
 		hud.SetActive(false);
-		Image banner = hud.AddComponent<Image>();
-		GameObject line = new GameObject("Line");
+		info.SetActive(false);
 		line.transform.SetParent(hud.transform);
+		Image banner = hud.AddComponent<Image>();
 		Text bannerText = line.AddComponent<Text>();
 		hud.AddComponent<IngameFeedback>();
-		Text info = new GameObject("Info").AddComponent<Text>();
-		info.gameObject.AddComponent<PopupInfoMessage>();
+		Text infoText = info.AddComponent<Text>();
+		info.AddComponent<PopupInfoMessage>();
 		hud.SetActive(true);
+		info.SetActive(true);
 		Frames(1);
 		IngameFeedback.instance.ShowFeedback("Wave 2", 0.5f);
 		PopupInfoMessage.instance.ShowMessage("Rank Up!", Color.yellow);
 		Frames(1);
 		Assert.True(banner.enabled && bannerText.enabled);
 		Assert.Equal("Wave 2", bannerText.text);
-		Assert.Equal("Rank Up!", info.text);
-		Assert.Equal(Color.yellow, info.color);
+		Assert.Equal("Rank Up!", infoText.text);
+		Assert.Equal(Color.yellow, infoText.color);
 		Frames(30);
 		Assert.False(banner.enabled || bannerText.enabled);
-		Assert.Equal("", info.text);
+		Assert.Equal("", infoText.text);
 	}
 
 	[Fact]

@@ -327,11 +327,13 @@ namespace UnityEngine {
 				return new AsyncOperation();
 			}
 			foreach (GameObject g in objects.ToArray()) if (!g.destroyed && g.transform.par == null && g.kind == 0) DestroyNow(g);
+			bool first = sceneIndex < 0;
 			sceneIndex = index; sceneName = scenes[index].name;
 			deferring++;
 			try { scenes[index].build(); } catch (Exception e) { Debug.LogException(e); } finally { deferring--; }
 			Flush();
-			foreach (Component c in comps.ToArray()) if (!c.destroyed && c.lcAwoken && c.go.activeInHierarchy) Call(c, "OnLevelWasLoaded", index, true, true);
+			// the engine sends no OnLevelWasLoaded for the first scene it starts with
+			if (!first) foreach (Component c in comps.ToArray()) if (!c.destroyed && c.lcAwoken && c.go.activeInHierarchy) Call(c, "OnLevelWasLoaded", index, true, true);
 			return new AsyncOperation { isDone = true };
 		}
 	}
