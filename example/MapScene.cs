@@ -138,7 +138,7 @@ public static class MapScene {
 		MultiplayerWaveManager wm = waves.AddComponent<MultiplayerWaveManager>();
 		wm.timeBetweenWaves = 10;
 		wm.waveSpawnPoints = new List<Transform>();
-		for (int i = 0; i < 3; i++) wm.waveSpawnPoints.Add(Prefabs.Child(waves, "Spawn" + (i + 1), 40 + 10 * i, 1, 40).transform);
+		for (int i = 0; i < 3; i++) wm.waveSpawnPoints.Add(Prefabs.Child(waves, "Spawn" + (i + 1), 40 + 10 * i, 0, 40).transform);
 		wm.aiAlive = new List<GameObject>();
 		wm.zombieWaves = new List<Wave>();
 		foreach (XmlSaveWaves saved in savedWaves) {

@@ -2,8 +2,8 @@
 // saves them: the player, the bots, their ragdolls, the singleplayer AI, bullets, the rocket and the bomb with
 // their explosion, the tank, the helicopter, the score slot, the nameplate and blank rank icons.
 // Networked prefabs sit at the top of Resources, since the code instantiates them by their object's name.
-// Pivots: the player stands on its feet (its CharacterController is centred 1 above); bots and the AI are
-// centred (they stand 1 above the ground). The player's colliders are stacked so that each check finds what
+// Pivots: the player and the bots stand on their feet (MultiplayerAi measures its reach pivot to pivot); the
+// singleplayer AI is centred 1 above the ground, so that its line of sight to the player's feet clears the ground. The player's colliders are stacked so that each check finds what
 // it looks for: its controller (tagged Player) is bare below 0.6, the "Capsule" that bot bullets look for
 // wraps the chest a little wider, and the head is a HitBox on top.
 using System.Collections.Generic;
@@ -127,8 +127,8 @@ public static class Prefabs {
 			NavMeshAgent agent = go.AddComponent<NavMeshAgent>();
 			agent.speed = 3;
 			agent.stoppingDistance = guns ? 8 : 1.5f;
-			Box(go, new Vector3(0, -0.1f, 0), new Vector3(0.8f, 1.8f, 0.8f));
-			Box(Child(go, "Bone.003", 0, 1, 0), Vector3.zero, new Vector3(0.5f, 0.4f, 0.5f));
+			Box(go, new Vector3(0, 0.9f, 0), new Vector3(0.8f, 1.8f, 0.8f));
+			Box(Child(go, "Bone.003", 0, 2, 0), Vector3.zero, new Vector3(0.8f, 0.4f, 0.8f));
 			Animation anim = go.AddComponent<Animation>();
 			MultiplayerAi ai = go.AddComponent<MultiplayerAi>();
 			ai.animation = anim;
@@ -144,12 +144,12 @@ public static class Prefabs {
 			ai.hitReactSound = Sound(name + "Hurt");
 			ai.attackSounds = new[] { Sound(name + "Attack") };
 			ai.aggroSounds = new[] { Sound(name + "Aggro", 2) };
-			ai.hitMark = Child(go, "HitMark", 0, 1.2f, 0);
+			ai.hitMark = Child(go, "HitMark", 0, 2.4f, 0);
 			ai.hitMark.AddComponent<DisableHitTexture>();
 			ai.hitMark.SetActive(false);
 			Skin(go, false);
 			if (guns) {
-				WeaponSync gun = Child(go, "Gun", 0.2f, 0.5f, 0.3f).AddComponent<WeaponSync>();
+				WeaponSync gun = Child(go, "Gun", 0.2f, 1.5f, 0.3f).AddComponent<WeaponSync>();
 				gun.firePoint = Child(gun.gameObject, "FirePoint", 0, 0, 0).transform;
 				gun.bullet = bullet;
 				gun.fireSound = Sound("BotGun", 0.3f);

@@ -167,7 +167,7 @@ public static class AccountUtility
             }
             else
             {
-                account.username = Authentication.instance.possibleGuestNames[Random.Range(0, Authentication.instance.possibleGuestNames.Count - 1)];
+                account.username = Authentication.instance.possibleGuestNames[Random.Range(0, Authentication.instance.possibleGuestNames.Count)];
             }
         }
         else if (PlayerPrefs.HasKey("username") && !string.IsNullOrEmpty(PlayerPrefs.GetString("username")) && !PlayerPrefs.HasKey("CustomName"))
@@ -180,7 +180,7 @@ public static class AccountUtility
         }
         else
         {
-            account.username = Authentication.instance.possibleGuestNames[Random.Range(0, Authentication.instance.possibleGuestNames.Count - 1)];
+            account.username = Authentication.instance.possibleGuestNames[Random.Range(0, Authentication.instance.possibleGuestNames.Count)];
         }
         PlayerPrefs.SetInt("SWAT_LastTime", 1);
         PhotonNetwork.player.name = account.username;
@@ -226,7 +226,7 @@ public static class AccountUtility
         account.username = split[2];
         if (int.Parse(split[3]) >= PlayerPrefs.GetInt("Level"))
             account.level = int.Parse(split[3]);
-        if (int.Parse(split[4]) >= PlayerPrefs.GetInt("Experience"))
+        if (int.Parse(split[4]) >= PlayerPrefs.GetFloat("Experience"))
             account.experience = int.Parse(split[4]);
         if (int.Parse(split[5]) >= PlayerPrefs.GetInt("Kills"))
             account.kills = int.Parse(split[5]);

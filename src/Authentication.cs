@@ -137,7 +137,7 @@ public class Authentication : MonoBehaviour
                                 string[] split = www2.text.Split(';');
                                 if (int.Parse(split[3]) > PlayerPrefs.GetInt("Level"))
                                     Authentication.instance.MyAccount.level = int.Parse(split[3]);
-                                if (int.Parse(split[4]) > PlayerPrefs.GetInt("Experience"))
+                                if (int.Parse(split[4]) > PlayerPrefs.GetFloat("Experience"))
                                     Authentication.instance.MyAccount.experience = int.Parse(split[4]);
                                 if (int.Parse(split[5]) > PlayerPrefs.GetInt("Kills"))
                                     Authentication.instance.MyAccount.kills = int.Parse(split[5]);
@@ -277,7 +277,7 @@ public class Authentication : MonoBehaviour
                             string[] split = www2.text.Split(';');
                             if (int.Parse(split[3]) > PlayerPrefs.GetInt("Level"))
                                 Authentication.instance.MyAccount.level = int.Parse(split[3]);
-                            if (int.Parse(split[4]) > PlayerPrefs.GetInt("Experience"))
+                            if (int.Parse(split[4]) > PlayerPrefs.GetFloat("Experience"))
                                 Authentication.instance.MyAccount.experience = int.Parse(split[4]);
                             if (int.Parse(split[5]) > PlayerPrefs.GetInt("Kills"))
                                 Authentication.instance.MyAccount.kills = int.Parse(split[5]);
@@ -332,6 +332,7 @@ public class Authentication : MonoBehaviour
                         }
                     }
                     AccountUtility.ParseAccountData(MyAccount, result);
+                    WelcomeWindowBehaviour.instance.SetUserInfo(MyAccount.username, MyAccount.experience, MyAccount.level);
 
                     PushProgress();
                     if ((PlayerPrefs.HasKey("username") && MyAccount.username != PlayerPrefs.GetString("username")) || PlayerPrefs.GetInt("GuestLastTime") == 1)

@@ -80,7 +80,7 @@ public class WeaponSlot : MonoBehaviour, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData data)
     {
-        if(ConnectMenu.instance.Loadout.Count == 2)
+        if(ConnectMenu.instance.Loadout.Count >= 2)
         {
             Weapon W = ConnectMenu.instance.Loadout.Find(w => w.Name == weapon.Name);
             if (W == null)//cant hold any more and its not in our loadout

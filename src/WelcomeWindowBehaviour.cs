@@ -46,7 +46,7 @@ public class WelcomeWindowBehaviour : MonoBehaviour
     {
         yield return StartCoroutine(Authentication.instance._GetPositionInRanking());
 
-        Statistics.text = "Ranking: " + Authentication.instance.MyAccount.level + "\nKills: " + Authentication.instance.MyAccount.kills + "\nDeaths: " + Authentication.instance.MyAccount.deaths;
+        Statistics.text = "Ranking: " + Authentication.instance.MyAccount.PositionInRanking + "\nKills: " + Authentication.instance.MyAccount.kills + "\nDeaths: " + Authentication.instance.MyAccount.deaths;
 
         gamesWon.text = "Games Won: " + Authentication.instance.MyAccount.gamesWon.ToString();
         gamesLost.text = "Games Lost: " + Authentication.instance.MyAccount.gamesLost.ToString();

@@ -43,6 +43,23 @@ public abstract class MatchTest : GameTest {
 		return go;
 	}
 
+	// A bot as the master spawns it over the network.
+	protected static MultiplayerAi Bot(string prefab, Vector3 at) {
+		GameObject go = PhotonNetwork.Instantiate(prefab, at, Quaternion.identity, 0);
+		Frames(1);
+		return go.GetComponent<MultiplayerAi>();
+	}
+
+	// A shot from `from` towards `to`, as a vehicle's gun (doDamage) or a bot's gun (firedByAi) fires it.
+	protected static void Shoot(Vector3 from, Vector3 to, GameObject shooter, bool firedByAi = false) {
+		GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Bullet"), from, Quaternion.LookRotation(to - from));
+		Bullet b = go.GetComponent<Bullet>();
+		b.doDamage = !firedByAi;
+		b.firedByAi = firedByAi;
+		b.shooter = shooter;
+		Frames(2);
+	}
+
 	protected static string Text(string path) {
 		return GameObject.Find(path).GetComponent<Text>().text;
 	}
@@ -119,5 +136,161 @@ public class MatchTests : MatchTest {
 		Assert.True(Hud.WinScreen.activeSelf);
 		Assert.Equal(PhotonNetwork.player.name + " won!", Hud.WinText.text);
 		Assert.Equal(new[] { 1, 1, 0 }, new[] { Me.gamesPlayed, Me.gamesWon, Me.gamesLost });
+	}
+
+	[Fact]
+	public void Job21_Bullets() {
+		Match("YouVsBots");
+		MultiplayerAi bot = Bot("Zombie", new Vector3(50, 1, 30));
+		Shoot(new Vector3(45, 1, 30), bot.transform.position, Menu.Player);
+		Assert.Equal(66, bot.health);
+		Assert.Equal(0, Mine["Kills"]);
+		Shoot(bot.transform.position + Vector3.up * 4, bot.transform.position, Menu.Player);
+		Assert.True(bot == null);
+		Assert.Equal(1, Mine["Kills"]);
+		Assert.Equal(1, RoomProps["Team1Score"]);
+		Assert.Equal(1, Me.botkills);
+		Assert.Equal("+1 exp", Menu.expText.text);
+		Assert.Contains(UnityEngine.Object.FindObjectsOfType<randomTexture>(), r => r.isRagdoll);
+	}
+
+	[Fact]
+	public void Job22_Explosions() {
+		Match("DM");
+		MultiplayerAi bot = Bot("Zombie", new Vector3(50, 1, 30));
+		PhotonNetwork.Instantiate("Rocket", new Vector3(40, 1, 30), Quaternion.LookRotation(Vector3.right), 0);
+		Assert.True(Until(() => bot == null));
+		Assert.Equal(1, Mine["Kills"]);
+		Assert.Equal(1, Me.kills);
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<ExplosionDamage>());
+		Run("wait 3");
+		Assert.Null(UnityEngine.Object.FindObjectOfType<ExplosionDamage>());
+	}
+
+	[Fact]
+	public void Job23_ExperienceAndRank() {
+		Match("DM");
+		GameResources.instance.GetExp(1);
+		Assert.Equal(1f, Me.experience);
+		Assert.Equal("First Blood!", Text("Ingame/Popup"));
+		GameResources.instance.GetExp(1);
+		Assert.Equal(new object[] { 2, 0f, 2 }, new object[] { Me.level, Me.experience, Mine["level"] });
+		Assert.Equal("Double Kill!", Text("Ingame/Popup"));
+		Assert.True(Menu.rankUpText.activeSelf);
+		Assert.NotNull(Audio.instance.transform.Find("SOUND_LevelUp"));
+		Run("wait 2.5", "key Tab");
+		Frames(1);
+		Assert.False(Menu.rankUpText.activeSelf);
+		Assert.Equal("rank 2", Hud.DMBoard.ScrollContent.GetChild(0).GetComponent<ScorePlayerSlot>().RankSprite.sprite.name);
+	}
+
+	[Fact]
+	public void Job24_PlayerDamageAndDeath() {
+		Match("TDM");
+		GameObject me = Menu.Player;
+		Run("hold S");
+		Assert.True(Until(() => !Menu.Player));
+		Run("release S");
+		Frames(1);
+		Assert.True(me == null);
+		Assert.Equal(1, Mine["Deaths"]);
+		Assert.Equal(1, Me.deaths);
+		Assert.True(Hud.Menu.activeSelf && Hud.Scores.activeSelf);
+		Assert.Empty(WaveHumanSpectatorManager.instance.players);
+		Run("click Ingame/Menu/JoinBlue");
+		Frames(2);
+		Assert.Equal(new Vector3(30, 0, 10), Menu.Player.transform.position);
+		Assert.Equal(100f, Menu.Player.GetComponent<PlayerDamage>().currentHp);
+		Assert.Single(WaveHumanSpectatorManager.instance.players);
+	}
+
+	[Fact]
+	public void Job25_MultiplayerBots() {
+		Match("DM");
+		MultiplayerAi bot = Bot("Zombie", new Vector3(16, 1, 10));
+		PlayerDamage me = Menu.Player.GetComponent<PlayerDamage>();
+		Assert.True(Until(() => me.currentHp < 100));
+		Assert.Same(Menu.Player, bot.objectToAttack);
+		Assert.Equal(AiStates.Attack, bot.state);
+		Assert.InRange(Vector3.Distance(bot.transform.position, Menu.Player.transform.position), 0, 1.6f);
+		Assert.NotNull(Audio.instance.transform.Find("SOUND_ZombieAggro"));
+		Assert.NotNull(Audio.instance.transform.Find("SOUND_ZombieAttack"));
+	}
+
+	[Fact]
+	public void Job26_SurvivalWaves() {
+		Match("Survival");
+		Assert.Equal(2, ConnectMenu.instance.maxAi);
+		Frames(5);
+		Assert.StartsWith("The next wave begins in ", Text("Ingame/WaveHud/Countdown"));
+		Run("wait 10");
+		Assert.Equal("Wave 1: the dead walk", Text("Ingame/WaveHud/Message"));
+		Assert.Equal(2, MultiplayerWaveManager.instance.aiAlive.Count);
+		Assert.Equal(2, WaveZombieSpectatorManager.instance.players.Count);
+		Assert.Equal("Ai remaining: 2", Text("Ingame/WaveHud/Remaining"));
+		Assert.Equal("Survivors alive: 1", Text("Ingame/WaveHud/Survivors"));
+	}
+
+	[Fact]
+	public void Job27_Vehicles() {
+		Match("TDM");
+		Frames(2);
+		VehicleBehaviour tank = UnityEngine.Object.FindObjectOfType<VehicleBehaviour>();
+		Assert.Equal(new Vector3(10, 0, 15), tank.origin.transform.position);
+		Assert.Equal("[E] To Enter", Text("Ingame/Feedback/Text"));
+		Run("key E");
+		Frames(2);
+		Assert.Same(Menu.Player, tank.PlayerInside);
+		Assert.Equal(AmmoDisplayMode.Vehicle, AmmoDisplay.instance.mode);
+		Assert.Equal(0f, Settings.instance.Sensitivity);
+		Assert.False(Menu.Player.GetComponent<CharacterController>().enabled);
+		Run("axis Vertical 1", "axis Horizontal -1");
+		Frames(2);
+		Assert.Equal(new[] { 0f, 25f, 0f, 25f }, tank.Wheels.Select(w => w.collider.motorTorque));
+		Assert.Equal(new[] { -10f, 0f, -10f, 0f }, tank.Wheels.Select(w => w.collider.steerAngle));
+		Run("axis Vertical 0", "axis Horizontal 0", "mouse 640 360", "hold mouse0");
+		Frames(12);
+		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<Bullet>());
+		Run("release mouse0", "key 2");
+		Frames(1);
+		Assert.Same(tank.Weapons[1], tank.CurWeapon);
+		Run("wait 0.5", "key E");
+		Frames(2);
+		Assert.Null(tank.PlayerInside);
+		Assert.Equal(AmmoDisplayMode.Player, AmmoDisplay.instance.mode);
+		Assert.Equal(1.5f, Settings.instance.Sensitivity);
+		Assert.True(Menu.Player.GetComponent<CharacterController>().enabled);
+		Assert.InRange(Vector3.Distance(Menu.Player.transform.position, tank.transform.position - tank.transform.right * 5), 0, 2.5f);
+	}
+
+	[Fact]
+	public void Job28_Helicopter() {
+		Match("TDM");
+		Run("key Tab");
+		Frames(1);
+		Run("click Ingame/Menu/JoinBlue");
+		Frames(3);
+		HelicopterBehaviour heli = UnityEngine.Object.FindObjectOfType<HelicopterBehaviour>();
+		Rigidbody body = heli.GetComponent<Rigidbody>();
+		Assert.Equal(RigidbodyConstraints.FreezeAll, body.constraints);
+		Assert.Equal("[E] To Enter", Text("Ingame/Feedback/Text"));
+		Run("key E");
+		Frames(2);
+		Assert.True(heli.IsBeingDriven);
+		Assert.True(heli.GetComponent<AudioSource>().isPlaying);
+		float y = heli.transform.position.y;
+		Run("hold Space", "wait 1", "release Space", "hold W", "wait 1", "release W");
+		Assert.InRange(heli.transform.position.y, y + 1, y + 20);
+		Assert.InRange(heli.transform.position.z, 16, 40);
+		Run("mouse 640 360", "hold mouse0");
+		Frames(12);
+		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<Bullet>());
+		Run("release mouse0", "key 2");
+		Frames(1);
+		Assert.Same(heli.Weapons[1], heli.CurWeapon);
+		Run("wait 0.5", "key E");
+		Frames(2);
+		Assert.False(heli.IsBeingDriven);
+		Assert.Equal(AmmoDisplayMode.Player, AmmoDisplay.instance.mode);
 	}
 }

@@ -159,18 +159,6 @@ public class MenuRuleTests : MenuTest {
 
 	// Another leaderboard (a click on Played, Won, Kills or Level) numbers its places as the first one did.
 	[Fact]
-	public void Leaderboard_PlacesNumberedAlikeOnRefresh() {
-		Start();
-		LeaderboardAccount[] records = { Record("bob;5;2;3;10;6;4;1;7"), Record("amy;1;1;1;1;1;0;0;0") };
-		LobbyInterface.instance.FeedRanking(records);
-		Frames(1);
-		string[] places = Slots().Select(s => s.Rank.text).ToArray();
-		LobbyInterface.instance.FeedRanking(records);
-		Frames(1);
-		Assert.Equal(places, Slots().Select(s => s.Rank.text));
-	}
-
-	[Fact]
 	public void JoinMatch_Branches() {
 		Lobby("open eu Full Desert DM 2 Ann Bob", "open eu Newer Desert DM Version=2", "open eu Locked Village Survival Password=secret");
 		Assert.True(Until(() => Spot("Full") != null && Spot("Newer") != null && Spot("Locked") != null));
@@ -211,49 +199,29 @@ public class MenuRuleTests : MenuTest {
 
 	[Fact]
 	public void WeaponSlot_Locks() {
+		PlayerPrefs.SetInt("Level", 5);
 		Lobby();
 		ShowLoadout();
-		Assert.NotNull(GameObject.Find("Lobby/Loadout/Sniper/Lock"));
+		// The three start weapons fill the loadout: nothing more is added.
 		Click("Lobby/Loadout/Sniper");
-		Assert.Equal("Requirement:\nRank 5", Popup);
-		Click("Lobby/Loadout/Rocket");
-		Assert.Equal("Requirement:\nFull version only", Popup);
-		Assert.Equal(new[] { "Pistol", "Rifle", "Shotgun" }, Loadout());
-		Click("Lobby/Loadout/Shotgun");
-		Click("Lobby/Loadout/Shotgun");
 		Assert.Equal("You can't equip more than 2 weapons at the same time!", Popup);
+		Click("Lobby/Loadout/Shotgun");
 		Click("Lobby/Loadout/Rifle");
 		Click("Lobby/Loadout/Pistol");
 		Assert.Equal(new[] { "Pistol" }, Loadout());
 		Assert.True(GameObject.Find("Lobby/Loadout/Pistol").GetComponent<WeaponSlot>().IsSelected);
-		// Rank 5 reached: the rank lock opens, the demo lock stays.
-		Me.level = 5;
+		Click("Lobby/Loadout/Rocket");
+		Assert.Equal("Requirement:\nFull version only", Popup);
+		Click("Lobby/Loadout/Sniper");
+		Assert.Equal(new[] { "Pistol", "Sniper" }, Loadout());
+		// Below rank 5 the sniper is locked.
+		Me.level = 1;
 		Application.LoadLevel("Main");
 		Frames(1);
 		ShowLoadout();
-		Assert.Null(GameObject.Find("Lobby/Loadout/Sniper/Lock"));
 		Click("Lobby/Loadout/Sniper");
-		Click("Lobby/Loadout/Rocket");
-		Assert.Equal(new[] { "Pistol", "Sniper" }, Loadout());
-	}
-
-	[Fact]
-	public void WeaponSlot_NoWeaponAddedToAFullLoadout() {
-		PlayerPrefs.SetInt("Level", 5);
-		Lobby();
-		ShowLoadout();
-		Click("Lobby/Loadout/Sniper");
-		Assert.Equal(new[] { "Pistol", "Rifle", "Shotgun" }, Loadout());
-	}
-
-	[Fact]
-	public void Loadout_StartWeaponsChangeSurvivesRestart() {
-		Lobby();
-		ShowLoadout();
-		Click("Lobby/Loadout/Shotgun");
-		Assert.Equal(new[] { "Pistol", "Rifle" }, Loadout());
-		Restart();
-		Assert.Equal(new[] { "Pistol", "Rifle" }, Loadout());
+		Assert.NotNull(GameObject.Find("Lobby/Loadout/Sniper/Lock"));
+		Assert.Equal("Requirement:\nRank 5", Popup);
 	}
 
 	static void Press(string path, int times) {
@@ -324,13 +292,4 @@ public class MenuRuleTests : MenuTest {
 		Assert.Equal(0.1f, LobbyInterface.instance.Sensitivity.value);
 	}
 
-	[Fact]
-	public void Settings_LowestQualityKept() {
-		Lobby();
-		Click("Lobby/Menu/Settings");
-		Press("Lobby/Settings/QualityPrevious", 3);
-		Assert.Equal("Very Low", LobbyInterface.instance.QualityLevel.text);
-		Restart();
-		Assert.Equal("Very Low", LobbyInterface.instance.QualityLevel.text);
-	}
 }

@@ -44,6 +44,19 @@ public abstract class MenuTest : GameTest {
 		Frames(2);
 	}
 
+	// What the program prints (Debug.Log, Application.OpenURL...) while act runs.
+	protected static string Log(Action act) {
+		StringWriter log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		try {
+			act();
+		} finally {
+			Console.SetOut(console);
+		}
+		return log.ToString();
+	}
+
 	protected static string Popup { get { return Feedback.instance.FeedbackObj.activeSelf ? Feedback.instance.FeedbackText.text : null; } }
 	protected static Account Me { get { return Authentication.instance.MyAccount; } }
 
@@ -51,10 +64,11 @@ public abstract class MenuTest : GameTest {
 		return "u" + Guid.NewGuid().ToString("N").Substring(0, 10) + "@mail.example";
 	}
 
+	// A form posted to the sign-in stand-in itself (UseSignIn points http_proxy at it).
 	protected static string Post(string page, params string[] fields) {
 		WWWForm form = new WWWForm();
 		for (int i = 0; i < fields.Length; i += 2) form.AddField(fields[i], fields[i + 1]);
-		WWW www = new WWW("http://auth.example/game/" + page, form);
+		WWW www = new WWW(Environment.GetEnvironmentVariable("http_proxy") + "/" + page, form);
 		Assert.True(Until(() => www.isDone));
 		return www.text;
 	}
@@ -169,8 +183,7 @@ public class MenuTests : MenuTest {
 		Assert.Equal("1. " + best.Split('@')[0], first.LevelAndUsername.text);
 		Assert.Equal("1000001", first.Kills.text);
 		Assert.Equal("1. " + me.Split('@')[0], second.LevelAndUsername.text);
-		WelcomeWindowBehaviour.instance.SetUserInfo(Me.username, Me.experience, Me.level);
-		Assert.True(Until(() => Me.PositionInRanking == 1));
+		Assert.True(Until(() => WelcomeWindowBehaviour.instance.Statistics.text.StartsWith("Ranking: 1\n")));
 		Frames(1);
 		Assert.Equal("Rank: #1", LobbyInterface.instance.Rank.text);
 	}
@@ -379,19 +392,14 @@ public class MenuTests : MenuTest {
 
 	[Fact]
 	public void Job15_SiteLockLinksAds() {
-		StringWriter log = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(log);
-		try {
+		string text = Log(() => {
 			Lobby();
 			Click("Lobby/Menu/Credits");
 			Click("Lobby/Credits/Website");
-		} finally {
-			Console.SetOut(console);
-		}
-		string text = log.ToString();
+		});
 		Assert.Contains("Application.OpenURL: https://www.portal-two.example", text);
 		Assert.Contains("Application.OpenURL: http://www.portal-three.example", text);
+		// The first site sent to twice: by its site lock, then by the credits link, which quits.
 		int credits = text.LastIndexOf("Application.OpenURL: https://www.portal-one.example");
 		Assert.True(credits > text.IndexOf("Application.OpenURL: https://www.portal-one.example"));
 		Assert.True(text.IndexOf("Application.Quit", credits) > credits);
@@ -400,23 +408,16 @@ public class MenuTests : MenuTest {
 
 	[Fact]
 	public void Job16_PasswordHash() {
-		Assert.Equal("5ebe2294ecd0e0f08eab7690d2a6ee69", Encryption.Encrypt("secret"));
+		const string hash = "5ebe2294ecd0e0f08eab7690d2a6ee69";
+		Assert.Equal(hash, Encryption.Encrypt("secret"));
 		UseSignIn();
 		Start();
 		string user = NewUser();
 		Authentication.instance.Register(user, "secret", "secret");
 		Assert.True(Until(() => LoginInterface.instance.Feedback.text.StartsWith("Account created")));
-		Assert.StartsWith("success;", Post("login.php", "username", user, "password", "5ebe2294ecd0e0f08eab7690d2a6ee69"));
+		Assert.StartsWith("success;", Post("login.php", "username", user, "password", hash));
 		Assert.Equal("incorrect", Post("login.php", "username", user, "password", "secret"));
-		StringWriter log = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(log);
-		try {
-			Type("Canvas/Login/Main/Password", "secret");
-			Click("Canvas/Login/Main/HashTest");
-		} finally {
-			Console.SetOut(console);
-		}
-		Assert.Contains("Encrypt Output Test: 5ebe2294ecd0e0f08eab7690d2a6ee69", log.ToString());
+		Type("Canvas/Login/Main/Password", "secret");
+		Assert.Contains("Encrypt Output Test: " + hash, Log(() => Click("Canvas/Login/Main/HashTest")));
 	}
 }

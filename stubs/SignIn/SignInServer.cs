@@ -93,7 +93,7 @@ namespace SignIn {
 
 					string target = line[1];
 					int q = target.IndexOf('?');
-					Dictionary<string, string> form = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+					Dictionary<string, string> form = new Dictionary<string, string>();
 					if (q >= 0) ParseForm(target.Substring(q + 1), form);
 					ParseForm(body, form);
 					string path = q >= 0 ? target.Substring(0, q) : target;
