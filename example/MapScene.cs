@@ -32,6 +32,8 @@ public static class MapScene {
 		};
 
 		root("EventSystem").AddComponent<EventSystem>();
+		// The overview camera: the first camera tagged MainCamera, so Camera.main for the whole map (nothing
+		// turns it off when a player spawns). Its 20 degree pitch keeps LadderPlayer climbing up, not down.
 		GameObject cam = root("Main Camera");
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
@@ -105,7 +107,9 @@ public static class MapScene {
 		B.Add<PopupInfoMessage>("Popup", t).gameObject.AddComponent<Text>();
 		B.Text("RankUp", t, "Rank Up!").gameObject.SetActive(false);
 		B.Text("Exp", t).gameObject.SetActive(false);
-		B.Add<Image>("Reloading", t).gameObject.AddComponent<ReloadingSpriteBehaviour>();
+		GameObject reloading = B.Add<Image>("Reloading", t).gameObject;
+		reloading.AddComponent<ReloadingSpriteBehaviour>();
+		Prefabs.Child(reloading, "Tip", 0, 20, 0);
 		NameplatesHandler plates = B.Add<NameplatesHandler>("Nameplates", t);
 		plates.NameplatePrefab = Resources.Load<GameObject>("ui/Nameplate");
 		// The handler pairs scene controllers with the room's players, which a singleplayer map has not.
@@ -170,6 +174,7 @@ public static class MapScene {
 			player.name = "Player";
 			rmm.Player = player;
 			Object.Instantiate(Resources.Load("AI"), new Vector3(82, 1, 20), Quaternion.identity).name = "AI";
+			// The Save carries over to the next map (it drops itself when the singleplayer menu loads).
 			if (!Save.Instance) {
 				GameObject saveGo = root("Save");
 				Object.DontDestroyOnLoad(saveGo);
@@ -195,18 +200,20 @@ public static class MapScene {
 		GameObject props = root("Props");
 		GameObject flag = Prefabs.Child(props, "Flag", 30, 0, 50);
 		Prefabs.Box(flag, new Vector3(0, 1.5f, 0), new Vector3(0.4f, 3, 0.4f));
-		Prefabs.Child(props, "Windmill", 20, 3, 40).AddComponent<ZALVITIA.Rotator>();
+		GameObject windmill = Prefabs.Child(props, "Windmill", 20, 3, 40);
+		windmill.AddComponent<ZALVITIA.Rotator>();
+		Prefabs.Child(windmill, "Blade", 2, 0, 0);
 		GameObject water = Prefabs.Child(props, "Water", 60, 0, 40);
 		water.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = mapName + " Water" };
 		water.AddComponent<ScrollingUVs_Layers>();
 		GameObject crates = Prefabs.Child(props, "Crates", 25, 0, 30);
 		crates.AddComponent<EnableRandomChild>();
 		for (int i = 0; i < 3; i++) Prefabs.Child(crates, "Crate" + (i + 1), i * 1.5f, 0, 0).SetActive(false);
-		GameObject locked = Prefabs.Child(props, "LockedTank", 5, 0, 15);
+		GameObject locked = Prefabs.Child(props, "LockedTank", 3, 0, 15);
 		locked.tag = "Metal";
 		Prefabs.Box(locked, new Vector3(0, 1, 0), new Vector3(3, 2, 3));
 		locked.AddComponent<LevelRequirement>().Level = 10;
-		GameObject demo = Prefabs.Child(props, "DemoTank", 15, 0, 15);
+		GameObject demo = Prefabs.Child(props, "DemoTank", 17, 0, 15);
 		demo.tag = "Metal";
 		Prefabs.Box(demo, new Vector3(0, 1, 0), new Vector3(3, 2, 3));
 		demo.AddComponent<DemoRequirement>().Requirement = "Full version only";
@@ -262,6 +269,7 @@ public static class MapScene {
 
 	static MenuButton Menu(string name, Transform parent, ButtonAction action) {
 		GameObject go = B.Obj(name, parent);
+		go.transform.localPosition = new Vector3(0, -40 * parent.childCount, 0);
 		go.AddComponent<Image>();
 		MenuButton b = go.AddComponent<MenuButton>();
 		b.action = action;

@@ -440,7 +440,6 @@ public class IngameInterface : MonoBehaviour
                     {
                         WinText.text = "Your Team Won!";
                     }
-                    WinText.text = RoomMultiplayerMenu.instance.leadingPlayer + " won!";
                 }
 			break;
 		}

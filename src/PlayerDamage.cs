@@ -2,9 +2,9 @@
  * The player's health. Damage from hit boxes, kill zones and destroyed vehicles (TotalDamage) and
  * from bots (ICEDoDamage) reaches every copy of the player by RPC. A hit that kills is credited on
  * the client that dealt it, the way Bullet credits bot kills: Kills property, account kills,
- * experience and, in TDM, the killer's team score. At zero health every copy leaves the survivors
- * list; the owner counts a death, shows the team choice and removes the player over the network.
- * With no room (singleplayer) the damage is applied here and the player object destroyed at zero.
+ * experience and, in TDM, the killer's team score. Below zero health (as Bullet and the bots count
+ * it) every copy leaves the survivors list; the owner counts a death, shows the team choice and
+ * removes the player over the network. With no room (singleplayer) the damage is applied here and the player object destroyed below zero.
  */
 using UnityEngine;
 
@@ -12,14 +12,14 @@ public class PlayerDamage : Photon.MonoBehaviour {
 	public float currentHp = 100f;
 
 	public void TotalDamage(float damage) {
-		if (currentHp <= 0) {
+		if (currentHp < 0) {
 			return;
 		}
 		if (PhotonNetwork.room == null) {
 			GetPlayerDamage(damage);
 			return;
 		}
-		if (!photonView.isMine && currentHp - damage <= 0) {
+		if (!photonView.isMine && currentHp - damage < 0) {
 			CreditKill();
 		}
 		photonView.RPC("GetPlayerDamage", PhotonTargets.All, damage);
@@ -27,7 +27,7 @@ public class PlayerDamage : Photon.MonoBehaviour {
 
 	// Bots are run by the master client, so their hits count there only.
 	public void ICEDoDamage(float damage) {
-		if (currentHp <= 0) {
+		if (currentHp < 0) {
 			return;
 		}
 		if (PhotonNetwork.room == null) {
@@ -59,11 +59,11 @@ public class PlayerDamage : Photon.MonoBehaviour {
 
 	[PunRPC]
 	void GetPlayerDamage(float damage) {
-		if (currentHp <= 0) {
+		if (currentHp < 0) {
 			return;
 		}
 		currentHp -= damage;
-		if (currentHp > 0) {
+		if (currentHp >= 0) {
 			return;
 		}
 		if (WaveHumanSpectatorManager.instance) {

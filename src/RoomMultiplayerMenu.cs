@@ -40,13 +40,6 @@ public class RoomMultiplayerMenu : MonoBehaviour {
 		}
 		// ConnectMenu stops the queue while the map loads.
 		PhotonNetwork.isMessageQueueRunning = true;
-		if (PhotonNetwork.isMasterClient && PhotonNetwork.room.customProperties["StartTime"] == null) {
-			ExitGames.Client.Photon.Hashtable start = new ExitGames.Client.Photon.Hashtable();
-			start["Team1Score"] = 0;
-			start["Team2Score"] = 0;
-			start["StartTime"] = PhotonNetwork.time;
-			PhotonNetwork.room.SetCustomProperties(start);
-		}
 	}
 
 	void Update() {
@@ -54,6 +47,14 @@ public class RoomMultiplayerMenu : MonoBehaviour {
 		HideAfter(expText ? expText.gameObject : null, ref expShown);
 		if (PhotonNetwork.room == null || roundOver || !IngameInterface.instance) {
 			return;
+		}
+		// The master starts the round (also a master that took over a room whose round had not started).
+		if (PhotonNetwork.isMasterClient && PhotonNetwork.room.customProperties["StartTime"] == null) {
+			ExitGames.Client.Photon.Hashtable round = new ExitGames.Client.Photon.Hashtable();
+			round["Team1Score"] = 0;
+			round["Team2Score"] = 0;
+			round["StartTime"] = PhotonNetwork.time;
+			PhotonNetwork.room.SetCustomProperties(round);
 		}
 		team1Score = ToInt(PhotonNetwork.room.customProperties["Team1Score"]);
 		team2Score = ToInt(PhotonNetwork.room.customProperties["Team2Score"]);

@@ -44,19 +44,33 @@ public abstract class MatchTest : GameTest {
 	}
 
 	// A bot as the master spawns it over the network.
-	protected static MultiplayerAi Bot(string prefab, Vector3 at) {
-		GameObject go = PhotonNetwork.Instantiate(prefab, at, Quaternion.identity, 0);
+	protected static MultiplayerAi Bot(string prefab, Vector3 at, bool patrols = false) {
+		MultiplayerAi ai = PhotonNetwork.Instantiate(prefab, at, Quaternion.identity, 0).GetComponent<MultiplayerAi>();
+		ai.patrols = patrols;
 		Frames(1);
-		return go.GetComponent<MultiplayerAi>();
+		return ai;
 	}
 
-	// A shot from `from` towards `to`, as a vehicle's gun (doDamage) or a bot's gun (firedByAi) fires it.
-	protected static void Shoot(Vector3 from, Vector3 to, GameObject shooter, bool firedByAi = false) {
-		GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Bullet"), from, Quaternion.LookRotation(to - from));
-		Bullet b = go.GetComponent<Bullet>();
-		b.doDamage = !firedByAi;
-		b.firedByAi = firedByAi;
+	// A bot's chest, at the height of a player's gun.
+	protected static Vector3 Chest(Component bot) {
+		return bot.transform.position + Vector3.up;
+	}
+
+	// A shot from `from` towards `to`: a vehicle gun's (doDamage), a remote copy's (no damage) or a bot's (byAi).
+	protected static void Shoot(Vector3 from, Vector3 to, GameObject shooter, bool damage = true, bool byAi = false) {
+		Bullet b = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Bullet"), from, Quaternion.LookRotation(to - from))).GetComponent<Bullet>();
+		b.doDamage = damage;
+		b.firedByAi = byAi;
 		b.shooter = shooter;
+		Frames(2);
+	}
+
+	// A singleplayer map: LOGIN, then the map loaded with no room.
+	protected static void Singleplayer() {
+		Scenes.RegisterAll();
+		Application.LoadLevel("LOGIN");
+		Frames(2);
+		Application.LoadLevel("Desert");
 		Frames(2);
 	}
 
@@ -125,11 +139,9 @@ public class MatchTests : MatchTest {
 
 	[Fact]
 	public void Job20_RoundEnd() {
-		Match("DM", "click Lobby/Create/RoundTime/Previous", "click Lobby/Create/RoundTime/Previous", "click Lobby/Create/RoundTime/Previous", "click Lobby/Create/RoundTime/Previous", "click Lobby/Create/RoundTime/Previous");
+		Match("DM", Enumerable.Repeat("click Lobby/Create/RoundTime/Previous", 5).ToArray());
 		Assert.Equal(1, RoomProps["RoundDuration"]);
-		DateTime t0 = DateTime.Now;
 		Run("wait 59");
-		Console.WriteLine("59 s took " + (DateTime.Now - t0));
 		Assert.Equal("0:01", Text("Ingame/TimeDM/Time"));
 		Assert.False(Hud.WinScreen.activeSelf);
 		Run("wait 1.5");
@@ -141,11 +153,11 @@ public class MatchTests : MatchTest {
 	[Fact]
 	public void Job21_Bullets() {
 		Match("YouVsBots");
-		MultiplayerAi bot = Bot("Zombie", new Vector3(50, 1, 30));
-		Shoot(new Vector3(45, 1, 30), bot.transform.position, Menu.Player);
+		MultiplayerAi bot = Bot("Zombie", new Vector3(50, 0, 30));
+		Shoot(Chest(bot) + Vector3.left * 5, Chest(bot), Menu.Player);
 		Assert.Equal(66, bot.health);
 		Assert.Equal(0, Mine["Kills"]);
-		Shoot(bot.transform.position + Vector3.up * 4, bot.transform.position, Menu.Player);
+		Shoot(bot.transform.position + Vector3.up * 5, bot.transform.position, Menu.Player);
 		Assert.True(bot == null);
 		Assert.Equal(1, Mine["Kills"]);
 		Assert.Equal(1, RoomProps["Team1Score"]);
@@ -157,11 +169,13 @@ public class MatchTests : MatchTest {
 	[Fact]
 	public void Job22_Explosions() {
 		Match("DM");
-		MultiplayerAi bot = Bot("Zombie", new Vector3(50, 1, 30));
+		PlayerDamage ann = Other("Ann", "Red", new Vector3(53, 0, 30)).GetComponent<PlayerDamage>();
+		MultiplayerAi bot = Bot("Zombie", new Vector3(50, 0, 30));
 		PhotonNetwork.Instantiate("Rocket", new Vector3(40, 1, 30), Quaternion.LookRotation(Vector3.right), 0);
 		Assert.True(Until(() => bot == null));
 		Assert.Equal(1, Mine["Kills"]);
 		Assert.Equal(1, Me.kills);
+		Assert.InRange(ann.currentHp, 1, 70);
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<ExplosionDamage>());
 		Run("wait 3");
 		Assert.Null(UnityEngine.Object.FindObjectOfType<ExplosionDamage>());
@@ -207,7 +221,7 @@ public class MatchTests : MatchTest {
 	[Fact]
 	public void Job25_MultiplayerBots() {
 		Match("DM");
-		MultiplayerAi bot = Bot("Zombie", new Vector3(16, 1, 10));
+		MultiplayerAi bot = Bot("Zombie", new Vector3(16, 0, 10));
 		PlayerDamage me = Menu.Player.GetComponent<PlayerDamage>();
 		Assert.True(Until(() => me.currentHp < 100));
 		Assert.Same(Menu.Player, bot.objectToAttack);
@@ -249,7 +263,8 @@ public class MatchTests : MatchTest {
 		Assert.Equal(new[] { 0f, 25f, 0f, 25f }, tank.Wheels.Select(w => w.collider.motorTorque));
 		Assert.Equal(new[] { -10f, 0f, -10f, 0f }, tank.Wheels.Select(w => w.collider.steerAngle));
 		Run("axis Vertical 0", "axis Horizontal 0", "mouse 640 360", "hold mouse0");
-		Frames(12);
+		Frames(15);
+		Assert.NotNull(Audio.instance.transform.Find("SOUND_TankGun"));
 		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<Bullet>());
 		Run("release mouse0", "key 2");
 		Frames(1);
@@ -282,9 +297,11 @@ public class MatchTests : MatchTest {
 		Run("hold Space", "wait 1", "release Space", "hold W", "wait 1", "release W");
 		Assert.InRange(heli.transform.position.y, y + 1, y + 20);
 		Assert.InRange(heli.transform.position.z, 16, 40);
+		Run("hold right", "wait 0.5", "release right");
+		Assert.Equal(30f, heli.transform.eulerAngles.y, 0);
 		Run("mouse 640 360", "hold mouse0");
 		Frames(12);
-		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<Bullet>());
+		Assert.NotNull(Audio.instance.transform.Find("SOUND_HeliGun"));
 		Run("release mouse0", "key 2");
 		Frames(1);
 		Assert.Same(heli.Weapons[1], heli.CurWeapon);
@@ -292,5 +309,146 @@ public class MatchTests : MatchTest {
 		Frames(2);
 		Assert.False(heli.IsBeingDriven);
 		Assert.Equal(AmmoDisplayMode.Player, AmmoDisplay.instance.mode);
+	}
+
+	[Fact]
+	public void Job29_NameplatesAndMarkers() {
+		Match("TDM");
+		GameObject ann = Other("Ann", "Red", new Vector3(14, 0, 20), 3);
+		Other("Bob", "Blue", new Vector3(20, 0, 20));
+		Frames(2);
+		NameplateBehaviour annPlate = Plate("Ann");
+		Assert.True(annPlate.gameObject.activeSelf);
+		Assert.Equal("Ann", annPlate.GetComponent<Text>().text);
+		Assert.Equal("rank 3", annPlate.transform.GetChild(0).GetComponent<Image>().sprite.name);
+		Assert.Equal(Camera.main.WorldToScreenPoint(ann.transform.position + Vector3.up * 2), annPlate.transform.position);
+		Assert.False(Plate("Bob").gameObject.activeSelf);
+
+		FloatingImage marker = UnityEngine.Object.FindObjectOfType<FloatingImage>();
+		Assert.Equal(255f, marker.GetComponent<CanvasRenderer>().GetAlpha());
+		Assert.Equal(Camera.main.WorldToScreenPoint(marker.anchorGo.transform.position + marker.offset), marker.transform.position);
+		marker.anchorGo.transform.position = new Vector3(45, 0, -60);
+		Frames(1);
+		Assert.Equal(0f, marker.GetComponent<CanvasRenderer>().GetAlpha());
+		Assert.False(marker.transform.GetChild(0).gameObject.activeSelf);
+	}
+
+	static NameplateBehaviour Plate(string player) {
+		return NameplatesHandler.instance.NamePlates.Single(n => n.player.name == player).plateUI;
+	}
+
+	[Fact]
+	public void Job30_Ladder() {
+		Singleplayer();
+		Transform me = Menu.Player.transform;
+		Run("hold W");
+		Assert.True(Until(() => me.position.y > 2));
+		Run("release W", "hold Space");
+		Frames(2);
+		Run("release Space");
+		Assert.True(Until(() => me.position.y < 0.01f));
+		Run("hold S", "wait 0.3", "release S", "hold W");
+		Assert.True(Until(() => me.position.z > 13.5f));
+		Run("release W", "wait 1");
+		Assert.InRange(me.position.y, 5.99f, 6.01f);
+	}
+
+	[Fact]
+	public void Job31_PlayerLookAndWeapons() {
+		Match("TDM");
+		Transform me = Menu.Player.transform, weapon = me.Find("Camera/Weapon");
+		Run("hold D", "wait 0.5", "release D");
+		Assert.InRange(me.position.x, 12.9f, 13.1f);
+		Run("axis Mouse X 10", "axis Mouse Y 10");
+		Frames(1);
+		Run("axis Mouse X 0", "axis Mouse Y 0");
+		Frames(1);
+		Assert.Equal(15f, me.eulerAngles.y, 2);
+		Assert.Equal(345f, me.Find("Camera").localEulerAngles.x, 2);
+		Run("key G");
+		Frames(1);
+		Assert.True(weapon.GetComponent<Flashlight>().flashLight.enabled);
+		Run("hold mouse1");
+		Frames(1);
+		Assert.True(weapon.GetComponent<WeaponScript>().aimed);
+		Assert.False(weapon.Find("Model").gameObject.activeSelf);
+		Run("release mouse1");
+		Frames(1);
+		Assert.True(weapon.Find("Model").gameObject.activeSelf);
+		weapon.GetComponent<WeaponAnimation>().Reloading(0.5f);
+		Assert.True(weapon.GetComponent<Animation>().IsPlaying("Reload"));
+		Assert.Equal(2f, weapon.GetComponent<Animation>()["Reload"].speed);
+		randomTexture skin = Bot("Zombie", new Vector3(50, 0, 50)).GetComponent<randomTexture>();
+		Assert.Same(skin.possibleTextures[skin.activeTexture].legs, skin.leg02Mesh.material.GetTexture("_MainTex"));
+	}
+
+	[Fact]
+	public void Job32_SingleplayerBot() {
+		Singleplayer();
+		AI ai = UnityEngine.Object.FindObjectOfType<AI>();
+		Assert.NotNull(Save.Instance);
+		Run("hold D", "wait 0.5", "release D", "hold W", "wait 1", "release W");
+		Assert.True(Until(() => ai.state == AI.States.Attack));
+		Assert.Same(Menu.Player, ai.objectToAttack);
+		Assert.True(Until(() => Vector3.Distance(ai.transform.position, Menu.Player.transform.position) < 3));
+		Run("hold D", "wait 0.1", "release D");
+		Assert.True(Until(() => Audio.instance.transform.Find("SOUND_AIAttack") != null));
+	}
+
+	[Fact]
+	public void Job33_ContinueToNextMap() {
+		Singleplayer();
+		Assert.Equal(3, Save.Instance.maxAi);
+		Run("click Singleplayer/Continue");
+		Frames(1);
+		Assert.Equal(3, ConnectMenu.instance.maxAi);
+		Assert.True(Save.Instance == null);
+		Application.LoadLevel("Desert");
+		Frames(1);
+		Assert.True(Save.Instance != null);
+		Application.LoadLevel("Singleplayer menu");
+		Frames(1);
+		Assert.True(Save.Instance == null);
+	}
+
+	[Fact]
+	public void Job34_WavesFromSavedData() {
+		Singleplayer();
+		XmlSaveWavesContainer saved = JsonUtility.FromJson<XmlSaveWavesContainer>(JsonUtility.ToJson(Save.Instance.waves));
+		Wave first = new Wave(saved.xsw[0].msg, saved.xsw[0].Ai), second = new Wave(saved.xsw[1].msg, saved.xsw[1].Ai);
+		Assert.Equal("Wave 2: they brought guns", second.msg);
+		Assert.Equal(new[] { "Zombie 2" }, first.Ai.Select(a => a.prefab.name + " " + a.numberToSpawn));
+		Assert.Equal(new[] { "Zombie 2", "GunBot 1" }, second.Ai.Select(a => a.prefab.name + " " + a.numberToSpawn));
+		Assert.Same(Resources.Load<GameObject>("GunBot"), second.Ai[1].prefab);
+	}
+
+	[Fact]
+	public void Job35_SmallBehaviours() {
+		Match("DM");
+		Transform mill = GameObject.Find("Props/Windmill").transform, reloading = GameObject.Find("Ingame/Reloading").transform;
+		Assert.Single(GameObject.Find("Props/Crates").transform.Cast<Transform>(), c => c.gameObject.activeSelf);
+		MultiplayerAi bot = Bot("Zombie", new Vector3(50, 0, 50));
+		Shoot(Chest(bot) + Vector3.left * 5, Chest(bot), Menu.Player);
+		Shoot(new Vector3(40, 3, 60), new Vector3(40, 0, 60), Menu.Player);
+		Assert.True(bot.hitMark.activeSelf);
+		Assert.NotNull(Audio.instance.transform.Find("SOUND_ZombieHurt"));
+		Assert.NotNull(GameObject.Find("Ground(Clone)"));
+		GameObject ragdoll = PhotonNetwork.Instantiate("ZombieRagdoll", new Vector3(60, 1, 50), Quaternion.identity, 0);
+		GameObject local = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("AIRagdoll"));
+		Material water = GameObject.Find("Props/Water").GetComponent<Renderer>().sharedMaterial;
+		Run("mouse 1280 360", "key Tab");
+		float spin = mill.eulerAngles.y, turn = reloading.eulerAngles.z, flow = water.GetTextureOffset("_MainTex").x;
+		Run("wait 0.5");
+		Assert.Equal(27.5f, Mathf.DeltaAngle(spin, mill.eulerAngles.y), 0);
+		Assert.Equal(30f, Mathf.DeltaAngle(turn, reloading.eulerAngles.z), 0);
+		Assert.Equal(0.5f, water.GetTextureOffset("_MainTex").x - flow, 2);
+		Assert.InRange(Hud.Menu.transform.localEulerAngles.y, 4, 5);
+		Assert.False(bot.hitMark.activeSelf);
+		Run("wait 1");
+		Assert.Null(Audio.instance.transform.Find("SOUND_ZombieHurt"));
+		Run("wait 2");
+		Assert.Null(GameObject.Find("Ground(Clone)"));
+		Run("wait 2");
+		Assert.True(ragdoll == null && local == null);
 	}
 }

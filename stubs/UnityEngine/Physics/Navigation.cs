@@ -40,7 +40,8 @@ namespace UnityEngine.AI {
 
 		void Update() {
 			Vector3 to = Flat;
-			float dist = to.magnitude, step = Math.Min(speed * Time.deltaTime, dist - stoppingDistance);
+			// it comes to rest just inside the stopping distance, as the engine's braking agent does
+			float dist = to.magnitude, step = Math.Min(speed * Time.deltaTime, Math.Min(dist, dist - stoppingDistance + 0.01f));
 			if (stopped || !path || step <= 0f || dist < 1e-4f) { vel = Vector3.zero; return; }
 			Vector3 dir = to / dist;
 			vel = dir * speed;
