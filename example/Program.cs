@@ -23,7 +23,7 @@ public static class Program {
 
 		Stopwatch clock = Stopwatch.StartNew();
 		double last = 0, waitUntil = 0;
-		while (!Host.Quit) {
+		while (!Host.Quit && !Application.isQuitting) {
 			double now = clock.Elapsed.TotalSeconds;
 			try {
 				EngineHost.Step((float)Math.Min(now - last, 0.25));

@@ -33,7 +33,7 @@ namespace UnityEngine {
 			foreach (Component c in comps) c.destroyed = true;
 			foreach (GameObject g in objects) g.destroyed = true;
 			objects.Clear(); comps.Clear(); routines.Clear(); invokes.Clear(); doomed.Clear(); pending.Clear(); scenes.Clear();
-			deferring = 0; sceneIndex = -1; sceneName = "";
+			deferring = 0; sceneIndex = -1; sceneName = ""; Application.isQuitting = false;
 			Resources.registry.Clear();
 			EngineInput.Clear();
 			Time.Reset();

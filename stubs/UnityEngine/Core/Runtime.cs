@@ -35,7 +35,9 @@ namespace UnityEngine {
 		public static string absoluteURL => "";
 		public static bool isPlaying => true;
 		public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
-		public static void Quit() => Debug.Log("Application.Quit");
+		public static void Quit() { Debug.Log("Application.Quit"); isQuitting = true; }
+		// stand-in only: set once Quit has been called, so the host ends its frame loop
+		public static bool isQuitting;
 	}
 
 	public class YieldInstruction { }
