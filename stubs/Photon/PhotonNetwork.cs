@@ -25,7 +25,6 @@ public static class PhotonNetwork {
 	public static bool isMessageQueueRunning { get; set; } = true;
 	public static Room room { get { return currentRoom; } }
 	public static PhotonPlayer player { get { return localPlayer; } }
-	public static PhotonPlayer masterClient { get { return currentRoom != null ? currentRoom.Master : null; } }
 	public static bool isMasterClient { get { return localPlayer.isMasterClient; } }
 	public static double time { get { return connected ? Time.time : 0; } }
 

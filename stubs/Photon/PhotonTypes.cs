@@ -20,7 +20,6 @@ public class RoomOptions {
 }
 
 public class TypedLobby {
-	public static readonly TypedLobby Default = new TypedLobby();
 }
 
 public struct PhotonMessageInfo {

@@ -11,7 +11,7 @@ using System.Runtime.CompilerServices;
 namespace UnityEngine {
 	public static class EngineHost {
 		internal class Invocation { public MonoBehaviour owner; public string method; public double due; }
-		internal class Routine { public MonoBehaviour owner; public IEnumerator e; public string method; public object wait; public double until; public int frame; public bool done; }
+		internal class Routine { public MonoBehaviour owner; public IEnumerator e; public object wait; public double until; public int frame; public bool done; }
 
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<Component> comps = new List<Component>();

@@ -19,7 +19,6 @@ namespace UnityEngine {
 			transform = new Transform();
 			EngineHost.Attach(this, transform);
 		}
-		public GameObject(string name, params Type[] components) : this(name) { foreach (Type t in components) AddComponent(t); }
 		public GameObject gameObject => this;
 		public string tag { get { return tagF; } set { tagF = value; } }
 		public bool CompareTag(string tag) => tagF == tag;
@@ -51,9 +50,7 @@ namespace UnityEngine {
 		}
 
 		public Component GetComponent(Type type) => comps.FirstOrDefault(c => type.IsInstanceOfType(c));
-		public Component GetComponent(string type) => comps.FirstOrDefault(c => c.GetType().Name == type);
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-		public Component[] GetComponents(Type type) => comps.Where(c => type.IsInstanceOfType(c)).ToArray();
 		public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
 		void Collect(Type type, bool inactive, bool first, List<Component> into) {
 			if (!inactive && !activeInHierarchy) return;
@@ -77,16 +74,10 @@ namespace UnityEngine {
 		}
 		public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
 
-		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 		public void SendMessage(string methodName, object value, SendMessageOptions options) {
 			if (!Send(methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void SendMessageUpwards(string methodName) => SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver);
-		public void SendMessageUpwards(string methodName, object value) => SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver);
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) => SendMessageUpwards(methodName, null, options);
 		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) {
 			bool any = false;
 			for (Transform t = transform; t != null; t = t.parent) any |= t.go.Send(methodName, value);
@@ -111,6 +102,5 @@ namespace UnityEngine {
 			return EngineHost.Live().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
 		public static GameObject FindGameObjectWithTag(string tag) => EngineHost.Live().FirstOrDefault(g => g.tagF == tag && g.activeInHierarchy);
-		public static GameObject[] FindGameObjectsWithTag(string tag) => EngineHost.Live().Where(g => g.tagF == tag && g.activeInHierarchy).ToArray();
 	}
 }

@@ -38,14 +38,9 @@ namespace UnityEngine {
 		}
 		public static bool GetKey(KeyCode key) => EngineInput.held.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => EngineInput.down.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => EngineInput.up.Contains(key);
 		public static bool GetKey(string name) => GetKey(Key(name));
 		public static bool GetKeyDown(string name) => GetKeyDown(Key(name));
-		public static bool GetKeyUp(string name) => GetKeyUp(Key(name));
 		public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
-		public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-		public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-		public static bool anyKey => EngineInput.held.Count > 0;
 		public static Vector3 mousePosition => EngineInput.mouse;
 		static float Pair(KeyCode plus, KeyCode plus2, KeyCode minus, KeyCode minus2) =>
 			(GetKey(plus) || GetKey(plus2) ? 1 : 0) - (GetKey(minus) || GetKey(minus2) ? 1 : 0);
@@ -54,8 +49,6 @@ namespace UnityEngine {
 			switch (axisName) {
 				case "Horizontal": return Pair(KeyCode.D, KeyCode.RightArrow, KeyCode.A, KeyCode.LeftArrow);
 				case "Vertical": return Pair(KeyCode.W, KeyCode.UpArrow, KeyCode.S, KeyCode.DownArrow);
-				case "Mouse X": return EngineInput.mouseDelta.x;
-				case "Mouse Y": return EngineInput.mouseDelta.y;
 			}
 			return 0;
 		}
@@ -64,34 +57,30 @@ namespace UnityEngine {
 
 	// Stand-in only: what the player presses, fed by the example host and the tests.
 	public static class EngineInput {
-		internal static HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+		internal static HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
 		static HashSet<KeyCode> once = new HashSet<KeyCode>();
 		internal static Dictionary<string, float> axes = new Dictionary<string, float>();
 		internal static Vector3 mouse;
-		internal static Vector2 mouseDelta;
 
-		// GetKeyDown true in the next frame only, GetKey while held; releasing gives GetKeyUp in the next frame.
+		// GetKeyDown true in the next frame only, GetKey while held.
 		public static void SetKey(KeyCode key, bool held) {
 			if (held && EngineInput.held.Add(key)) down.Add(key);
-			else if (!held && EngineInput.held.Remove(key)) up.Add(key);
+			else if (!held) EngineInput.held.Remove(key);
 		}
 		// down for one frame, then up
 		public static void PressKey(KeyCode key) { SetKey(key, true); once.Add(key); }
-		public static void SetMouseButton(int button, bool held) => SetKey(KeyCode.Mouse0 + button, held);
 		public static void SetMousePosition(Vector3 position) { mouse = position; }
 		// overrides an axis until set back to 0
 		public static void SetAxis(string name, float value) { axes[name] = value; }
-		// "Mouse X" / "Mouse Y" for the next frame
-		public static void MoveMouse(float dx, float dy) { mouseDelta += new Vector2(dx, dy); mouse += new Vector3(dx, dy, 0); }
 
 		internal static void EndFrame() {
-			down.Clear(); up.Clear(); mouseDelta = Vector2.zero;
-			foreach (KeyCode k in once) if (held.Remove(k)) up.Add(k);
+			down.Clear();
+			foreach (KeyCode k in once) held.Remove(k);
 			once.Clear();
 		}
 		internal static void Clear() {
-			held.Clear(); down.Clear(); up.Clear(); once.Clear(); axes.Clear();
-			mouse = Vector3.zero; mouseDelta = Vector2.zero;
+			held.Clear(); down.Clear(); once.Clear(); axes.Clear();
+			mouse = Vector3.zero;
 		}
 	}
 }

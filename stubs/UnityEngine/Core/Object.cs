@@ -14,7 +14,6 @@ namespace UnityEngine {
 			get { return this is Component c ? c.go?.name : objName; }
 			set { if (this is Component c) c.go.name = value; else objName = value; }
 		}
-		public int GetInstanceID() => id;
 		internal Object ShallowCopy() { Object o = (Object)MemberwiseClone(); o.id = ++nextId; return o; }
 
 		static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
@@ -30,26 +29,15 @@ namespace UnityEngine {
 
 		public static void Destroy(Object obj) => Destroy(obj, 0);
 		public static void Destroy(Object obj, float t) { if (!IsNull(obj)) EngineHost.QueueDestroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) EngineHost.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj) {
 			GameObject g = obj as GameObject ?? (obj as Component)?.go;
 			if (g != null && g.transform.root.gameObject.kind == 0) g.transform.root.gameObject.kind = 1;
 		}
 
 		public static Object Instantiate(Object original) => EngineHost.Clone(original, null, false, default, default, true);
-		public static Object Instantiate(Object original, Transform parent) => Instantiate(original, parent, false);
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) =>
-			EngineHost.Clone(original, parent, false, default, default, instantiateInWorldSpace);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => EngineHost.Clone(original, null, true, position, rotation, true);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
-			EngineHost.Clone(original, parent, true, position, rotation, true);
-		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent, false);
-		public static T Instantiate<T>(T original, Transform parent, bool worldSpace) where T : Object => (T)Instantiate((Object)original, parent, worldSpace);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
 			(T)Instantiate((Object)original, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-			(T)Instantiate((Object)original, position, rotation, parent);
 
 		public static Object FindObjectOfType(Type type) => EngineHost.FindAll(type).FirstOrDefault();
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
@@ -71,26 +59,14 @@ namespace UnityEngine {
 		public Transform transform => go?.transform;
 		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public bool CompareTag(string tag) => go.CompareTag(tag);
-		public Component GetComponent(Type type) => go.GetComponent(type);
-		public Component GetComponent(string type) => go.GetComponent(type);
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component[] GetComponents(Type type) => go.GetComponents(type);
 		public T[] GetComponents<T>() => go.GetComponents<T>();
-		public Component GetComponentInChildren(Type type) => go.GetComponentInChildren(type);
 		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
 		public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
-		public Component GetComponentInParent(Type type) => go.GetComponentInParent(type);
 		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-		public void SendMessage(string methodName) => go.SendMessage(methodName);
-		public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
-		public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
-		public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
-		public void SendMessageUpwards(string methodName) => go.SendMessageUpwards(methodName);
-		public void SendMessageUpwards(string methodName, object value) => go.SendMessageUpwards(methodName, value);
 		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) => go.SendMessageUpwards(methodName, value, options);
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) => go.SendMessageUpwards(methodName, options);
 	}
 
 	public class Behaviour : Component {
@@ -107,26 +83,7 @@ namespace UnityEngine {
 		public static void print(object message) => Debug.Log(message);
 
 		public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartRoutine(this, routine);
-		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-		public Coroutine StartCoroutine(string methodName, object value) {
-			object r = EngineHost.Call(this, methodName, value, value != null, false);
-			Coroutine c = r is IEnumerator e ? StartCoroutine(e) : null;
-			if (c?.r != null) c.r.method = methodName;
-			return c;
-		}
-		public void StopCoroutine(Coroutine routine) { if (routine?.r != null) EngineHost.StopRoutine(routine.r); }
-		public void StopCoroutine(IEnumerator routine) {
-			foreach (var r in routines.ToArray()) if (r.e == routine) EngineHost.StopRoutine(r);
-		}
-		public void StopCoroutine(string methodName) {
-			foreach (var r in routines.ToArray()) if (r.method == methodName) EngineHost.StopRoutine(r);
-		}
-		public void StopAllCoroutines() { foreach (var r in routines.ToArray()) EngineHost.StopRoutine(r); }
 
 		public void Invoke(string methodName, float time) => EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, method = methodName, due = Time.timeD + time });
-		public void CancelInvoke() => EngineHost.invokes.RemoveAll(i => i.owner == this);
-		public void CancelInvoke(string methodName) => EngineHost.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-		public bool IsInvoking() => EngineHost.invokes.Exists(i => i.owner == this);
-		public bool IsInvoking(string methodName) => EngineHost.invokes.Exists(i => i.owner == this && i.method == methodName);
 	}
 }

@@ -22,18 +22,14 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+	public enum ThreadPriority { BelowNormal = 1, High = 4 }
 
 	public static class Application {
-		public static int loadedLevel => EngineHost.sceneIndex;
 		public static string loadedLevelName => EngineHost.sceneName;
 		public static void LoadLevel(string name) => EngineHost.LoadScene(name, -1);
-		public static void LoadLevel(int index) => EngineHost.LoadScene(null, index);
 		public static AsyncOperation LoadLevelAsync(string name) => EngineHost.LoadScene(name, -1);
-		public static AsyncOperation LoadLevelAsync(int index) => EngineHost.LoadScene(null, index);
 		public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
 		public static string absoluteURL => "";
-		public static bool isPlaying => true;
 		public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
 		public static void Quit() { Debug.Log("Application.Quit"); isQuitting = true; }
 		// stand-in only: set once Quit has been called, so the host ends its frame loop
@@ -50,8 +46,6 @@ namespace UnityEngine {
 	public sealed class Coroutine : YieldInstruction { internal EngineHost.Routine r; internal Coroutine() { } }
 	public class AsyncOperation : YieldInstruction {
 		public bool isDone { get; internal set; }
-		public float progress => isDone ? 1 : 0;
-		public bool allowSceneActivation { get; set; } = true;
 	}
 	public abstract class CustomYieldInstruction : System.Collections.IEnumerator {
 		public abstract bool keepWaiting { get; }
@@ -93,17 +87,10 @@ namespace UnityEngine {
 	public static class Debug {
 		static string Line(object m) => (m == null ? "Null" : m.ToString()).Replace("\r", "").Replace("\n", " | ");
 		public static void Log(object message) => Console.WriteLine(Line(message));
-		public static void Log(object message, Object context) => Log(message);
 		public static void LogWarning(object message) => Console.WriteLine("Warning: " + Line(message));
-		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) => Console.WriteLine("Error: " + Line(message));
-		public static void LogError(object message, Object context) => LogError(message);
 		public static void LogException(Exception exception) => Console.WriteLine("Exception: " + exception);
-		public static void LogException(Exception exception, Object context) => LogException(exception);
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0, bool depthTest = true) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0, bool depthTest = true) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
@@ -112,26 +99,16 @@ namespace UnityEngine {
 	public sealed class RequireComponent : Attribute {
 		public Type m_Type0, m_Type1, m_Type2;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
 	}
-	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 }
 
 namespace UnityEngine.SceneManagement {
-	public enum LoadSceneMode { Single, Additive }
 	public struct Scene {
 		public int buildIndex { get; internal set; }
 		public string name { get; internal set; }
-		public bool isLoaded => buildIndex >= 0;
-		public bool IsValid() => buildIndex >= 0;
 	}
 	public static class SceneManager {
 		public static Scene GetActiveScene() => new Scene { buildIndex = EngineHost.sceneIndex, name = EngineHost.sceneName };
-		public static void LoadScene(string sceneName) => EngineHost.LoadScene(sceneName, -1);
-		public static void LoadScene(int sceneBuildIndex) => EngineHost.LoadScene(null, sceneBuildIndex);
-		public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(sceneName);
-		public static AsyncOperation LoadSceneAsync(string sceneName) => EngineHost.LoadScene(sceneName, -1);
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => EngineHost.LoadScene(null, sceneBuildIndex);
 	}
 }

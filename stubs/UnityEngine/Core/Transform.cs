@@ -41,23 +41,14 @@ namespace UnityEngine {
 		}
 		static float Div(float a, float b) => b == 0 ? 0 : a / b;
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 TransformDirection(float x, float y, float z) => rotation * new Vector3(x, y, z);
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
-		public void Translate(Vector3 t, Space relativeTo = Space.Self) => position += relativeTo == Space.Self ? TransformDirection(t) : t;
-		public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
 		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) {
 			Quaternion q = Quaternion.Euler(eulers);
 			if (relativeTo == Space.Self) localRotation = lr * q;
 			else rotation = q * rotation;
 		}
 		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
-		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self) {
-			if (relativeTo == Space.Self) localRotation = lr * Quaternion.AngleAxis(angle, axis);
-			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
 		public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-		public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
 		public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp) {
 			Vector3 d = worldPosition - position;
@@ -85,7 +76,6 @@ namespace UnityEngine {
 		public int childCount => kids.Count;
 		public Transform GetChild(int index) => kids[index];
 		public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.par) if (t == p) return true; return false; }
 		public Transform Find(string path) {
 			Transform cur = this;
 			foreach (string part in path.Split('/')) {
@@ -98,13 +88,11 @@ namespace UnityEngine {
 			return cur;
 		}
 		public void DetachChildren() { foreach (Transform k in kids.ToArray()) k.SetParent(null, true); }
-		public int GetSiblingIndex() => par != null ? par.kids.IndexOf(this) : 0;
 		public void SetSiblingIndex(int index) {
 			if (par == null) return;
 			par.kids.Remove(this);
 			par.kids.Insert(Mathf.Clamp(index, 0, par.kids.Count), this);
 		}
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
 		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 	}
 }

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum CursorLockMode { None, Locked, Confined }
+	public enum CursorLockMode { None, Locked }
 
 	public static class Screen {
 		public static int width { get; set; } = 1280;

@@ -68,7 +68,6 @@ namespace UnityEngine {
 		[NonSerialized] CollisionFlags flags;
 		[NonSerialized] Vector3 vel;
 		public bool isGrounded => (flags & CollisionFlags.Below) != 0;
-		public CollisionFlags collisionFlags => flags;
 		public Vector3 velocity => vel;
 		// Always upright: the capsule ignores the transform's rotation.
 		public override Bounds bounds {
@@ -95,7 +94,6 @@ namespace UnityEngine {
 		public float radius = 0.5f, suspensionDistance = 0.3f, mass = 20f, motorTorque, brakeTorque, steerAngle;
 		[NonSerialized] internal bool grounded;
 		[NonSerialized] internal float roll;
-		public bool isGrounded => grounded;
 		public override Bounds bounds => Ball(center, radius);
 		public void GetWorldPose(out Vector3 pos, out Quaternion quat) {
 			pos = transform.TransformPoint(center);

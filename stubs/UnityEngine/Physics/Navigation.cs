@@ -25,15 +25,11 @@ namespace UnityEngine.AI {
 		[NonSerialized] Vector3 target, vel;
 		[NonSerialized] bool path, stopped;
 
-		public Vector3 destination { get => path ? target : transform.position; set => SetDestination(value); }
 		public bool SetDestination(Vector3 target) { this.target = target; path = true; return true; }
-		public bool hasPath => path;
 		public bool pathPending => false;
 		public bool isOnNavMesh => enabled && gameObject.activeInHierarchy;
-		public bool isStopped { get => stopped; set => stopped = value; }
 		public void Stop() => stopped = true;
 		public void Resume() => stopped = false;
-		public Vector3 velocity => vel;
 		Vector3 Flat => path ? new Vector3(target.x - transform.position.x, 0f, target.z - transform.position.z) : Vector3.zero;
 		public float remainingDistance => Flat.magnitude;
 		public Vector3 steeringTarget => transform.position + Flat;

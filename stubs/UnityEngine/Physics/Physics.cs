@@ -4,8 +4,6 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
-
 	public struct RaycastHit {
 		public Vector3 point { get; set; }
 		public Vector3 normal { get; set; }
@@ -29,11 +27,10 @@ namespace UnityEngine {
 		public Vector3 relativeVelocity { get; internal set; }
 		public ContactPoint[] contacts { get; internal set; }
 		public GameObject gameObject => collider.gameObject;
-		public Transform transform => collider.transform;
 	}
 
 	public static class Physics {
-		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
+		public const int DefaultRaycastLayers = -5, AllLayers = -1;
 		static readonly Vector3 earth = new Vector3(0f, -9.81f, 0f);
 		public static Vector3 gravity { get; set; } = earth;
 		const float Touch = 0.01f, Eps = 1e-3f;
@@ -121,19 +118,12 @@ namespace UnityEngine {
 			return hit.collider != null;
 		}
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-			Cast(origin, direction, Vector3.zero, maxDistance, layerMask, out _);
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
 			Cast(origin, direction, Vector3.zero, maxDistance, layerMask, out hitInfo);
-		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-			Cast(ray.origin, ray.direction, Vector3.zero, maxDistance, layerMask, out _);
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
 			Cast(ray.origin, ray.direction, Vector3.zero, maxDistance, layerMask, out hitInfo);
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers) => Linecast(start, end, out _, layerMask);
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers) =>
 			Cast(start, end - start, Vector3.zero, (end - start).magnitude, layerMask, out hitInfo);
-		public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-			CapsuleCast(point1, point2, radius, direction, out _, maxDistance, layerMask);
 		public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, out RaycastHit hitInfo,
 			float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
 			Vector3 d = point2 - point1, half = new Vector3(Math.Abs(d.x), Math.Abs(d.y), Math.Abs(d.z)) * 0.5f + new Vector3(radius, radius, radius);

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+	public enum ForceMode { Force = 0, Impulse = 1, Acceleration = 5 }
 
 	[Flags] public enum RigidbodyConstraints {
 		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32,
@@ -20,9 +20,7 @@ namespace UnityEngine {
 
 		public Rigidbody() { Physics.bodies.Add(this); }
 		public Vector3 position { get => transform.position; set => transform.position = value; }
-		public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 		public Vector3 worldCenterOfMass => transform.TransformPoint(centerOfMass);
-		public void MovePosition(Vector3 position) => transform.position = position;
 
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) {
 			float m = Math.Max(mass, 1e-6f);
@@ -33,17 +31,6 @@ namespace UnityEngine {
 				default: velocity += force; break;
 			}
 		}
-		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
-		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) {
-			float m = Math.Max(mass, 1e-6f);
-			switch (mode) {
-				case ForceMode.Force: spin += torque / m; break;
-				case ForceMode.Acceleration: spin += torque; break;
-				case ForceMode.Impulse: angularVelocity += torque / m; break;
-				default: angularVelocity += torque; break;
-			}
-		}
-		public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => AddTorque(transform.TransformDirection(torque), mode);
 		// Pushes away from the explosion (its centre lowered by upwardsModifier), falling off linearly to nothing at the radius.
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force) {
 			Vector3 c = worldCenterOfMass;

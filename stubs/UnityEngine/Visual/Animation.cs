@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+	public enum PlayMode { StopSameLayer = 0 }
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 
 	public class AnimationClip : Object {
@@ -32,10 +32,6 @@ namespace UnityEngine {
 		public float weight { get; set; }
 		public float length { get { return clip != null ? clip.length : 0f; } }
 		public float time { get { owner?.Sync(); return t; } set { owner?.Sync(); t = value; } }
-		public float normalizedTime {
-			get { return length > 0f ? time / length : 0f; }
-			set { time = value * length; }
-		}
 		internal float rawTime { get { return t; } set { t = value; } }
 		internal bool Loops { get { WrapMode w = wrapMode != WrapMode.Default ? wrapMode : owner.wrapMode; return w == WrapMode.Loop || w == WrapMode.PingPong; } }
 		internal bool Clamps { get { return (wrapMode != WrapMode.Default ? wrapMode : owner.wrapMode) == WrapMode.ClampForever; } }
@@ -123,8 +119,6 @@ namespace UnityEngine {
 
 		public AnimationState this[string name] { get { Sync(); return Find(name); } }
 
-		public bool isPlaying { get { Sync(); return States.Exists(s => s.enabled); } }
-
 		public bool IsPlaying(string name) {
 			Sync();
 			return States.Exists(s => s.enabled && s.name == name);
@@ -172,11 +166,6 @@ namespace UnityEngine {
 		public void Stop(string name) {
 			Sync();
 			foreach (AnimationState s in States.ToArray()) if (s.name == name) { s.waiting = false; Halt(s); }
-		}
-
-		public void Rewind() {
-			Sync();
-			foreach (AnimationState s in States) s.rawTime = 0f;
 		}
 
 		public void Rewind(string name) {

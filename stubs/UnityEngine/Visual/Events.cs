@@ -1,5 +1,5 @@
 // Stands in for the game engine's event API (UnityEngine.Events: UnityEvent, UnityAction) and its UI event system
-// (UnityEngine.EventSystems: EventSystem, pointer event data, handler interfaces, ExecuteEvents).
+// (UnityEngine.EventSystems: EventSystem, pointer event data, handler interfaces).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -27,8 +27,6 @@ namespace UnityEngine.Events {
 			persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, arguments = arguments });
 		}
 
-		public int GetPersistentEventCount() { return persistentCalls.Count; }
-
 		protected void InvokePersistent(object[] eventArgs) {
 			foreach (PersistentCall c in persistentCalls.ToArray()) {
 				if (c.target == null) continue;
@@ -47,8 +45,6 @@ namespace UnityEngine.Events {
 	public class UnityEvent : UnityEventBase {
 		[NonSerialized] List<UnityAction> calls;
 		public void AddListener(UnityAction call) { (calls ??= new List<UnityAction>()).Add(call); }
-		public void RemoveListener(UnityAction call) { calls?.Remove(call); }
-		public void RemoveAllListeners() { calls?.Clear(); }
 		public void Invoke() {
 			InvokePersistent(new object[0]);
 			if (calls != null) foreach (UnityAction c in calls.ToArray()) c();
@@ -59,8 +55,6 @@ namespace UnityEngine.Events {
 	public class UnityEvent<T0> : UnityEventBase {
 		[NonSerialized] List<UnityAction<T0>> calls;
 		public void AddListener(UnityAction<T0> call) { (calls ??= new List<UnityAction<T0>>()).Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { calls?.Remove(call); }
-		public void RemoveAllListeners() { calls?.Clear(); }
 		public void Invoke(T0 arg0) {
 			InvokePersistent(new object[] { arg0 });
 			if (calls != null) foreach (UnityAction<T0> c in calls.ToArray()) c(arg0);
@@ -73,8 +67,6 @@ namespace UnityEngine.EventSystems {
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
 	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 
 	public abstract class UIBehaviour : MonoBehaviour {
 		protected virtual void OnEnable() { }
@@ -84,9 +76,6 @@ namespace UnityEngine.EventSystems {
 
 	public class EventSystem : UIBehaviour {
 		public static EventSystem current { get; set; }
-		[NonSerialized] GameObject selected;
-		public GameObject currentSelectedGameObject { get { return selected; } }
-		public void SetSelectedGameObject(GameObject selected) { this.selected = selected; }
 		protected override void OnEnable() { current = this; }
 		protected override void OnDisable() { if (current == this) current = null; }
 	}
@@ -94,47 +83,11 @@ namespace UnityEngine.EventSystems {
 	public class BaseEventData {
 		protected readonly EventSystem eventSystem;
 		public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
-		public bool used { get; private set; }
-		public void Use() { used = true; }
-		public GameObject selectedObject {
-			get { return eventSystem != null ? eventSystem.currentSelectedGameObject : null; }
-			set { if (eventSystem != null) eventSystem.SetSelectedGameObject(value); }
-		}
 	}
 
 	public class PointerEventData : BaseEventData {
-		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+		public enum InputButton { Left = 0 }
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-		public Vector2 position { get; set; }
-		public Vector2 delta { get; set; }
 		public InputButton button { get; set; }
-		public int clickCount { get; set; }
-		public GameObject pointerEnter { get; set; }
-		public GameObject pointerPress { get; set; }
-	}
-
-	// Sends an event to the handlers on an object: its components of the handler type that are enabled
-	// and active (ExecuteHierarchy: the first object up the parent chain that has one).
-	public static class ExecuteEvents {
-		public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
-		public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick((PointerEventData)d);
-		public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get; } = (h, d) => h.OnPointerEnter((PointerEventData)d);
-		public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } = (h, d) => h.OnPointerExit((PointerEventData)d);
-		public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown((PointerEventData)d);
-		public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp((PointerEventData)d);
-
-		public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler {
-			if (target == null) return false;
-			bool sent = false;
-			foreach (Component c in target.GetComponents<Component>())
-				if (c is T h && (!(c is Behaviour b) || b.isActiveAndEnabled) && c != null) { functor(h, eventData); sent = true; }
-			return sent;
-		}
-
-		public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler {
-			for (Transform t = root != null ? root.transform : null; t != null; t = t.parent)
-				if (Execute(t.gameObject, eventData, callbackFunction)) return t.gameObject;
-			return null;
-		}
 	}
 }

@@ -5,8 +5,6 @@ namespace UnityEngine {
 
 	public static class GUI {
 		public static Color color { get; set; } = Color.white;
-		public static GUISkin skin { get; set; }
-		public static int depth { get; set; }
 		public static void DrawTexture(Rect position, Texture image) { }
 	}
 

@@ -59,6 +59,5 @@ namespace UnityEngine {
 			return store.ints.ContainsKey(key) || store.floats.ContainsKey(key) || store.strings.ContainsKey(key);
 		}
 		public static void DeleteKey(string key) { Drop(key); Save(); }
-		public static void DeleteAll() { store = new Store(); Save(); }
 	}
 }

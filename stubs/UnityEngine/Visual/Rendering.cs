@@ -44,8 +44,6 @@ namespace UnityEngine {
 			offsets = new Dictionary<string, Vector2>(source.offsets);
 		}
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 		public void SetColor(string name, Color value) { colors[name] = value; }
 		public Color GetColor(string name) { return colors.TryGetValue(name, out Color c) ? c : Color.white; }
 		public void SetTexture(string name, Texture value) { textures[name] = value; }
@@ -76,20 +74,15 @@ namespace UnityEngine {
 
 	public class SkinnedMeshRenderer : Renderer { }
 
-	public enum LightType { Spot, Directional, Point, Area }
+	public enum LightType { Spot, Directional, Point }
 
 	public class Light : Behaviour {
 		public LightType type { get; set; } = LightType.Point;
-		public Color color { get; set; } = Color.white;
-		public float intensity { get; set; } = 1f;
-		public float range { get; set; } = 10f;
 	}
 
 	public class ParticleSystem : Component {
-		[NonSerialized] bool playing;
-		public bool isPlaying { get { return playing; } }
-		public void Play() { playing = true; }
-		public void Stop() { playing = false; }
+		public void Play() { }
+		public void Stop() { }
 	}
 
 	public class ParticleEmitter : Component {

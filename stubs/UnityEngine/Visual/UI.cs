@@ -8,7 +8,6 @@ namespace UnityEngine.UI {
 	[RequireComponent(typeof(CanvasRenderer))]
 	public abstract class Graphic : UIBehaviour {
 		public virtual Color color { get; set; } = Color.white;
-		public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>(); } }
 	}
 
 	public abstract class MaskableGraphic : Graphic { }
@@ -19,9 +18,7 @@ namespace UnityEngine.UI {
 	}
 
 	public class Image : MaskableGraphic {
-		float fill = 1f;
 		public Sprite sprite { get; set; }
-		public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
 	}
 
 	public class Selectable : UIBehaviour {
@@ -39,20 +36,17 @@ namespace UnityEngine.UI {
 		}
 	}
 
-	// The value stays within minValue..maxValue (whole numbers when asked); a change calls onValueChanged.
+	// The value stays within minValue..maxValue; a change calls onValueChanged.
 	public class Slider : Selectable {
 		[Serializable] public class SliderEvent : UnityEvent<float> { }
 		float min, max = 1f, current;
-		bool whole;
 		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 		public float minValue { get { return min; } set { if (min != value) { min = value; Set(current); } } }
 		public float maxValue { get { return max; } set { if (max != value) { max = value; Set(current); } } }
-		public bool wholeNumbers { get { return whole; } set { if (whole != value) { whole = value; Set(current); } } }
-		public virtual float value { get { return whole ? Mathf.Round(current) : current; } set { Set(value); } }
+		public virtual float value { get { return current; } set { Set(value); } }
 
 		void Set(float input) {
 			float v = Mathf.Clamp(input, min, max);
-			if (whole) v = Mathf.Round(v);
 			if (v == current) return;
 			current = v;
 			onValueChanged.Invoke(v);
