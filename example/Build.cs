@@ -36,6 +36,26 @@ public static class Build {
 		return b;
 	}
 
+	// The settings controls of the lobby and of the match menu: quality text and steppers, the
+	// sensitivity slider, the keyboard styles.
+	public static Slider Settings(Transform parent, out Text quality) {
+		quality = Text("Quality", parent);
+		Modifier("QualityNext", parent, SettingsModifierType.NextQual);
+		Modifier("QualityPrevious", parent, SettingsModifierType.PrevQual);
+		Slider sensitivity = Modifier("Sensitivity", parent, SettingsModifierType.SetSensitivity).gameObject.AddComponent<Slider>();
+		Modifier("WASD", parent, SettingsModifierType.SetStyleWASD);
+		Modifier("ZQSD", parent, SettingsModifierType.SetStyleZQSD);
+		return sensitivity;
+	}
+
+	static SettingsModifier Modifier(string name, Transform parent, SettingsModifierType type) {
+		GameObject go = Obj(name, parent);
+		go.AddComponent<Image>();
+		SettingsModifier m = go.AddComponent<SettingsModifier>();
+		m.type = type;
+		return m;
+	}
+
 	// A prefab: built inactive out of the scene, then kept in Resources under path.
 	public static GameObject Prefab(string path, Action<GameObject> build) {
 		GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));

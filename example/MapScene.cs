@@ -76,14 +76,9 @@ public static class MapScene {
 
 		ii.Settings = B.Obj("Settings", t, false);
 		Transform se = ii.Settings.transform;
-		ii.QualityLevel = B.Text("Quality", se);
-		Modifier("QualityNext", se, SettingsModifierType.NextQual);
-		Modifier("QualityPrevious", se, SettingsModifierType.PrevQual);
-		ii.Sensitivity = Modifier("Sensitivity", se, SettingsModifierType.SetSensitivity).gameObject.AddComponent<Slider>();
+		ii.Sensitivity = B.Settings(se, out ii.QualityLevel);
 		ii.Sensitivity.minValue = 0.1f;
 		ii.Sensitivity.maxValue = 10;
-		Modifier("WASD", se, SettingsModifierType.SetStyleWASD);
-		Modifier("ZQSD", se, SettingsModifierType.SetStyleZQSD);
 		B.Button("Back", se, null).onClick.AddPersistentListener(ii, "SetScreen", 0);
 
 		ii.TimeAndScoresTDM = B.Obj("TimeTDM", t, false);
@@ -281,13 +276,5 @@ public static class MapScene {
 		MenuButton b = Menu(name, parent, ButtonAction.JoinTeam);
 		b.gameObject.AddComponent<TeamPicker>().TeamID = team;
 		return B.Text("Text", b.transform, label);
-	}
-
-	static SettingsModifier Modifier(string name, Transform parent, SettingsModifierType type) {
-		GameObject go = B.Obj(name, parent);
-		go.AddComponent<Image>();
-		SettingsModifier m = go.AddComponent<SettingsModifier>();
-		m.type = type;
-		return m;
 	}
 }

@@ -257,14 +257,9 @@ public static class MenuScenes {
 
 		li.Settings = Build.Obj("Settings", t, false);
 		Transform se = li.Settings.transform;
-		li.QualityLevel = Build.Text("Quality", se);
-		Modifier("QualityNext", se, SettingsModifierType.NextQual);
-		Modifier("QualityPrevious", se, SettingsModifierType.PrevQual);
-		li.Sensitivity = Modifier("Sensitivity", se, SettingsModifierType.SetSensitivity).gameObject.AddComponent<Slider>();
+		li.Sensitivity = Build.Settings(se, out li.QualityLevel);
 		li.Sensitivity.maxValue = 20;
 		li.Sensitivity.onValueChanged.AddPersistentListener(Build.Add<ShowSliderValue>("SensitivityValue", se), "UpdateLabel");
-		Modifier("WASD", se, SettingsModifierType.SetStyleWASD);
-		Modifier("ZQSD", se, SettingsModifierType.SetStyleZQSD);
 
 		li.ChangeRegion = Build.Obj("ChangeRegion", t, false);
 		Build.Text("Text", li.ChangeRegion.transform, "Pick a region in the region chooser.");
@@ -333,13 +328,5 @@ public static class MenuScenes {
 		Wire("Next", go.transform, h, "Next");
 		Wire("Previous", go.transform, h, "Previous");
 		return go;
-	}
-
-	static SettingsModifier Modifier(string name, Transform parent, SettingsModifierType type) {
-		GameObject go = Build.Obj(name, parent);
-		go.AddComponent<Image>();
-		SettingsModifier m = go.AddComponent<SettingsModifier>();
-		m.type = type;
-		return m;
 	}
 }

@@ -41,12 +41,7 @@ public class PlayerDamage : Photon.MonoBehaviour {
 		GameResources.instance.GetExp(GameResources.instance.ExpForKill);
 		Authentication.instance.MyAccount.kills++;
 
-		object kills = PhotonNetwork.player.customProperties["Kills"];
-		int valueIncrease = (kills == null ? 0 : (int)kills) + 1;
-		PhotonNetwork.player.customProperties["Kills"] = valueIncrease;
-		ExitGames.Client.Photon.Hashtable playerProperties = new ExitGames.Client.Photon.Hashtable();
-		playerProperties["Kills"] = valueIncrease;
-		PhotonNetwork.player.SetCustomProperties(playerProperties);
+		CountUp("Kills");
 
 		string myTeam = (string)PhotonNetwork.player.customProperties["TeamName"];
 		if ((string)PhotonNetwork.room.customProperties["GameMode"] == "TDM" && GetComponent<PlayerNetworkController>().playerTeam != myTeam) {
@@ -55,6 +50,16 @@ public class PlayerDamage : Photon.MonoBehaviour {
 			roomProperties[key] = (int)PhotonNetwork.room.customProperties[key] + 1;
 			PhotonNetwork.room.SetCustomProperties(roomProperties);
 		}
+	}
+
+	// Adds one to a whole-number property of the local player, the way Bullet counts kills.
+	static void CountUp(string key) {
+		object value = PhotonNetwork.player.customProperties[key];
+		int valueIncrease = (value == null ? 0 : (int)value) + 1;
+		PhotonNetwork.player.customProperties[key] = valueIncrease;
+		ExitGames.Client.Photon.Hashtable playerProperties = new ExitGames.Client.Photon.Hashtable();
+		playerProperties[key] = valueIncrease;
+		PhotonNetwork.player.SetCustomProperties(playerProperties);
 	}
 
 	[PunRPC]
@@ -77,12 +82,7 @@ public class PlayerDamage : Photon.MonoBehaviour {
 			return;
 		}
 
-		object deaths = PhotonNetwork.player.customProperties["Deaths"];
-		int valueIncrease = (deaths == null ? 0 : (int)deaths) + 1;
-		PhotonNetwork.player.customProperties["Deaths"] = valueIncrease;
-		ExitGames.Client.Photon.Hashtable playerProperties = new ExitGames.Client.Photon.Hashtable();
-		playerProperties["Deaths"] = valueIncrease;
-		PhotonNetwork.player.SetCustomProperties(playerProperties);
+		CountUp("Deaths");
 		Authentication.instance.MyAccount.deaths++;
 
 		// A driver killed with the vehicle gets the mouse look back for the next life.
