@@ -375,8 +375,12 @@ public class MatchTests : MatchTest {
 		Run("release mouse1");
 		Frames(1);
 		Assert.True(weapon.Find("Model").gameObject.activeSelf);
-		weapon.GetComponent<WeaponAnimation>().Reloading(0.5f);
-		Assert.True(weapon.GetComponent<Animation>().IsPlaying("Reload"));
+		Run("key mouse0");
+		Frames(1);
+		Assert.True(weapon.GetComponent<Animation>().IsPlaying("Fire"));
+		weapon.GetComponent<WeaponScript>().reloadTime = 0.5f;
+		Run("key r");
+		Frames(1);
 		Assert.Equal(2f, weapon.GetComponent<Animation>()["Reload"].speed);
 		randomTexture skin = Bot("Zombie", new Vector3(50, 0, 50)).GetComponent<randomTexture>();
 		Assert.Same(skin.possibleTextures[skin.activeTexture].legs, skin.leg02Mesh.material.GetTexture("_MainTex"));
