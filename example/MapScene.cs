@@ -162,12 +162,13 @@ public static class MapScene {
 		vh.SpawnPoints.Add(VehicleSpawn(vehicles, "TankSpawn", "Tank", 10));
 		vh.SpawnPoints.Add(VehicleSpawn(vehicles, "HelicopterSpawn", "Helicopter", 30));
 
-		// ---- singleplayer: the player at its spawn, the AI bot, the Save and the way on
+		// ---- singleplayer: the player at its spawn with the loadout, the AI bot, the Save and the way on
 		if (!online) {
 			Transform spawn = Prefabs.Child(room, "SingleplayerSpawn", 70, 0, 10).transform;
 			GameObject player = (GameObject)Object.Instantiate(Resources.Load("Player"), spawn.position, spawn.rotation);
 			player.name = "Player";
 			rmm.Player = player;
+			rmm.ArmPlayer();
 			Object.Instantiate(Resources.Load("AI"), new Vector3(82, 1, 20), Quaternion.identity).name = "AI";
 			// The Save carries over to the next map (it drops itself when the singleplayer menu loads).
 			if (!Save.Instance) {

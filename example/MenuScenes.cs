@@ -13,6 +13,8 @@ public static class MenuScenes {
 		("Pistol", 1, null), ("Rifle", 1, null), ("Shotgun", 1, null), ("Sniper", 5, null), ("Rocket", 1, "Full version only")
 	};
 
+	public static IEnumerable<string> WeaponNames { get { return weapons.Select(w => w.name); } }
+
 	static GameObject matchSlot, rankingSlot;
 
 	// The slot prefabs of the match list and of the ranking.
@@ -125,7 +127,8 @@ public static class MenuScenes {
 		GameObject g = Root("GameResources");
 		GameResources res = g.AddComponent<GameResources>();
 		for (int n = 0; n < weapons.Length; n++)
-			res.GameWeapons.Add(new Weapon { Name = weapons[n].name, LevelRequired = weapons[n].level, AddOnStart = n < 3, Icon = Blank(weapons[n].name) });
+			res.GameWeapons.Add(new Weapon { Name = weapons[n].name, LevelRequired = weapons[n].level, AddOnStart = n < 3, Icon = Blank(weapons[n].name),
+				Prefab = Resources.Load<GameObject>("weapons/" + weapons[n].name), OffsetFromCamera = new Vector3(0.3f, -0.3f, 0.5f) });
 		res.ExpForKill = 1;
 		res.levelUpClip = AudioClip.Create("LevelUp", 1.5f);
 		res.KillSpreeClips = Enumerable.Range(1, 11).Select(n => AudioClip.Create("Spree" + n, 1f)).ToArray();

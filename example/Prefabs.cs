@@ -1,11 +1,11 @@
 // The prefabs the game loads from Resources or instantiates over the network, built as the engine's editor
 // saves them: the player, the bots, their ragdolls, the singleplayer AI, bullets, the rocket and the bomb with
-// their explosion, the tank, the helicopter, the score slot, the nameplate and blank rank icons.
+// their explosion, the tank, the helicopter, the loadout's weapons, the score slot, the nameplate and blank rank icons.
 // Networked prefabs sit at the top of Resources, since the code instantiates them by their object's name.
 // Pivots: the player and the bots stand on their feet (MultiplayerAi measures its reach pivot to pivot); the
 // singleplayer AI is centred 1 above the ground, so that its line of sight to the player's feet clears the ground. The player's colliders are stacked so that each check finds what
 // it looks for: its controller (tagged Player) is bare below 0.6, the "Capsule" that bot bullets look for
-// wraps the chest a little wider, and the head is a HitBox on top.
+// wraps the chest a little wider, and the head is a HitBox on top; both HitBoxes take players' shots.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
@@ -39,6 +39,7 @@ public static class Prefabs {
 		GameObject bomb = Shell("Bomb", explosion, true, 2);
 
 		Player();
+		foreach (string weapon in MenuScenes.WeaponNames) Weapon(weapon, bullet);
 		Bot("Zombie", false, Ragdoll("ZombieRagdoll", true), bullet);
 		Bot("GunBot", true, Ragdoll("GunBotRagdoll", true), bullet);
 		SingleplayerAi(Ragdoll("AIRagdoll", false));
@@ -82,6 +83,9 @@ public static class Prefabs {
 			CapsuleCollider c = capsule.AddComponent<CapsuleCollider>();
 			c.radius = 0.5f;
 			c.height = 1.2f;
+			HitBox body = capsule.AddComponent<HitBox>();
+			body.playerDamage = damage;
+			body.maxDamage = 10;
 			GameObject head = Child(go, "Head", 0, 2.05f, 0);
 			Box(head, Vector3.zero, new Vector3(0.5f, 0.5f, 0.5f));
 			HitBox hb = head.AddComponent<HitBox>();
@@ -97,23 +101,36 @@ public static class Prefabs {
 			VehicleDetector detector = cam.AddComponent<VehicleDetector>();
 			motor.cameraTransform = cam.transform;
 
-			GameObject weapon = Child(cam, "Weapon", 0.3f, -0.3f, 0.5f);
-			GameObject model = Child(weapon, "Model", 0, 0, 0);
-			model.AddComponent<MeshRenderer>();
-			Animation anim = weapon.AddComponent<Animation>();
-			foreach (string clip in new[] { "Idle", "Fire", "Reload", "TakeIn", "TakeOut", "Reload_1_3", "Reload_2_3", "Reload_3_3" })
-				anim.AddClip(new AnimationClip(clip, clip == "Fire" ? 0.2f : 1f), clip);
-			weapon.AddComponent<WeaponScript>();
-			weapon.AddComponent<WeaponAnimation>();
-			weapon.AddComponent<SniperAnimation>();
-			SniperScope scope = weapon.AddComponent<SniperScope>();
-			scope.scopeTexture = new Texture2D(512, 512) { name = "Scope" };
-			scope.objectsToDeactivate = new[] { model };
-			Flashlight flashlight = weapon.AddComponent<Flashlight>();
-			flashlight.flashLight = Build.Add<Light>("Light", weapon.transform);
+			// The loadout's weapons are put under this holder when the player spawns.
+			GameObject weapons = Child(cam, "Weapons", 0, 0, 0);
+			Flashlight flashlight = weapons.AddComponent<Flashlight>();
+			flashlight.flashLight = Build.Add<Light>("Light", weapons.transform);
 			flashlight.flashLight.type = LightType.Spot;
 			flashlight.OnOffAudio = Sound("FlashlightClick", 0.2f);
-			detector.ObjectsToDisableWhenUsingVehicle = new List<GameObject> { weapon };
+			detector.ObjectsToDisableWhenUsingVehicle = new List<GameObject> { weapons };
+		});
+	}
+
+	// A weapon of the loadout (Resources "weapons/NAME"), held under the player's camera: its model, its
+	// clips, and the gun that fires the bullet from its muzzle. The sniper also has a scope and its own clips.
+	static void Weapon(string name, GameObject bullet) {
+		Build.Prefab("weapons/" + name, go => {
+			GameObject model = Child(go, "Model", 0, 0, 0);
+			model.AddComponent<MeshRenderer>();
+			Animation anim = go.AddComponent<Animation>();
+			foreach (string clip in new[] { "Idle", "Fire", "Reload", "TakeIn", "TakeOut", "Reload_1_3", "Reload_2_3", "Reload_3_3" })
+				anim.AddClip(new AnimationClip(clip, clip == "Fire" ? 0.2f : 1f), clip);
+			go.AddComponent<WeaponScript>();
+			WeaponSync gun = go.AddComponent<WeaponSync>();
+			gun.firePoint = Child(go, "Muzzle", 0, 0, 0.5f).transform;
+			gun.bullet = bullet;
+			gun.fireSound = Sound(name + "Shot", 0.3f);
+			go.AddComponent<WeaponAnimation>();
+			if (name != "Sniper") return;
+			go.AddComponent<SniperAnimation>();
+			SniperScope scope = go.AddComponent<SniperScope>();
+			scope.scopeTexture = new Texture2D(512, 512) { name = "Scope" };
+			scope.objectsToDeactivate = new[] { model };
 		});
 	}
 

@@ -133,6 +133,7 @@ public class MultiplayerWaveManager : Photon.PunBehaviour
         IngameInterface.instance.WinScreen.SetActive(true);
         IngameInterface.instance.WinText.text = "Your Team Won!";
         Authentication.instance.MyAccount.gamesWon++;
+        enabled = false;
     }
 
     private int aiRemaining;
@@ -241,8 +242,8 @@ public class MultiplayerWaveManager : Photon.PunBehaviour
             firedOnce = false;
         }
 
-        if (aiAlive.Count != ConnectMenu.instance.maxAi * PhotonNetwork.room.playerCount &&
-            ConnectMenu.instance.maxAi * PhotonNetwork.room.playerCount > aiAlive.Count)
+        if (aiAlive.Count != maxAi &&
+            maxAi > aiAlive.Count)
         {
             int aiLeftInWave = 0;
             foreach (var t in zombieWaves[0].Ai)
@@ -300,7 +301,7 @@ public class MultiplayerWaveManager : Photon.PunBehaviour
         }
 
         aiRemainingText.text = "Ai remaining: " + aiRemaining;
-        currentWaveText.text = "Wave#: " + currentWave + "/" + zombieWaves.Count;
+        currentWaveText.text = "Wave#: " + currentWave + "/" + (currentWave + zombieWaves.Count - 1);
     }
 
     public override void OnMasterClientSwitched(PhotonPlayer newMasterClient)

@@ -1,6 +1,6 @@
 /*
  * Sits on the player prefab. On start it takes its team from its owner's TeamName and registers with
- * the survivors list. A copy owned by another player gets no input and no camera of ours: its motor
+ * the survivors list, which it leaves when its object goes. A copy owned by another player gets no input and no camera of ours: its motor
  * and ladder script are turned off and its camera object deactivated (this is done on Start, once
  * the network has given the copy its owner). Other clients learn by RPC when the player gets into a
  * vehicle (its copy is hidden) and where it got out (shown again there).
@@ -36,6 +36,12 @@ public class PlayerNetworkController : Photon.MonoBehaviour {
 		if (VehicleDetector.instance && VehicleDetector.instance.transform.root == transform) {
 			GameObject local = RoomMultiplayerMenu.instance ? RoomMultiplayerMenu.instance.Player : null;
 			VehicleDetector.instance = local ? local.GetComponentInChildren<VehicleDetector>() : null;
+		}
+	}
+
+	void OnDestroy() {
+		if (WaveHumanSpectatorManager.instance) {
+			WaveHumanSpectatorManager.instance.PlayerDied(gameObject);
 		}
 	}
 

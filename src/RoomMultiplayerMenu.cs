@@ -2,10 +2,12 @@
  * Runs a match in a map scene. Once the map has loaded it turns the network message queue back on;
  * the master starts the round by setting the room's Team1Score and Team2Score to 0 and its StartTime.
  * It spawns the local player on a team (player properties TeamName, level, Kills, Deaths, Ping),
- * counts the teams, and every frame counts the round down from the room's RoundDuration (minutes),
+ * armed with the lobby's loadout, counts the teams, in YouVsBots keeps the creator's number of bots in
+ * the map (the master spawns them as the wave manager does), and every frame counts the round down from the room's RoundDuration (minutes),
  * feeding IngameInterface's time and score texts. At the end it shows the win screen and counts the
  * account's games played, won or lost. With no room (a singleplayer map) it does nothing networked.
  */
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -14,6 +16,9 @@ public class RoomMultiplayerMenu : MonoBehaviour {
 
 	// Resources name of the player prefab, instantiated over the network.
 	public string playerPrefab = "Player";
+	// Path from the player's root to the object under its camera that holds the weapons (the vehicle
+	// detector hides it while driving).
+	public string weaponHolder = "Camera/Weapons";
 	public Team team_1 = new Team();
 	public Team team_2 = new Team();
 
@@ -55,6 +60,9 @@ public class RoomMultiplayerMenu : MonoBehaviour {
 			round["Team2Score"] = 0;
 			round["StartTime"] = PhotonNetwork.time;
 			PhotonNetwork.room.SetCustomProperties(round);
+		}
+		if (PhotonNetwork.isMasterClient && (string)PhotonNetwork.room.customProperties["GameMode"] == "YouVsBots") {
+			KeepBots(MultiplayerWaveManager.instance);
 		}
 		team1Score = ToInt(PhotonNetwork.room.customProperties["Team1Score"]);
 		team2Score = ToInt(PhotonNetwork.room.customProperties["Team2Score"]);
@@ -165,7 +173,30 @@ public class RoomMultiplayerMenu : MonoBehaviour {
 		Transform point = team.spawnPoints.Count > 0 ? team.spawnPoints[Random.Range(0, team.spawnPoints.Count)] : transform;
 		Player = PhotonNetwork.Instantiate(playerPrefab, point.position, point.rotation, 0);
 		Player.GetComponent<PlayerNetworkController>().playerTeam = teamName;
+		ArmPlayer();
 		IngameInterface.instance.SetScreen(-1);
+	}
+
+	// Puts the loadout's weapons under the player's camera, each at its offset: the first in hand, the
+	// others put away (WeaponScript switches them).
+	public void ArmPlayer() {
+		Transform holder = Player.transform.Find(weaponHolder);
+		foreach (Weapon w in ConnectMenu.instance.Loadout) {
+			GameObject weapon = (GameObject)Instantiate(w.Prefab, holder);
+			weapon.transform.localPosition = w.OffsetFromCamera;
+			weapon.SetActive(w == ConnectMenu.instance.Loadout[0]);
+		}
+	}
+
+	// A bot that died has left the wave manager's list; a new one of the first wave's kinds takes its
+	// place at one of the wave spawn points.
+	void KeepBots(MultiplayerWaveManager waves) {
+		if (waves.aiAlive.Count >= ConnectMenu.instance.maxAi) {
+			return;
+		}
+		List<WaveAi> kinds = waves.zombieWaves[0].Ai;
+		Transform point = waves.waveSpawnPoints[Random.Range(0, waves.waveSpawnPoints.Count)];
+		waves.aiAlive.Add(PhotonNetwork.Instantiate(kinds[Random.Range(0, kinds.Count)].prefab.name, point.position, Quaternion.identity, 0));
 	}
 
 	// Removes the current player (if any) and spawns it again on the given team.

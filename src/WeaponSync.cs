@@ -1,6 +1,7 @@
 /*
- * A bot's gun. Fire spawns the bullet prefab at the fire point facing its forward, marks who shot it
- * and whether a bot did, and plays the shot sound there.
+ * A gun: a bot's, or a weapon the player holds. Fire spawns the bullet prefab at the fire point facing
+ * its forward, marks who shot it and whether a bot did (a player's own shot does damage, as vehicle
+ * guns' shots do), and plays the shot sound there.
  */
 using UnityEngine;
 
@@ -15,6 +16,7 @@ public class WeaponSync : MonoBehaviour {
 		Bullet b = shot.GetComponent<Bullet>();
 		if (b) {
 			b.firedByAi = firedByAi;
+			b.doDamage = !firedByAi;
 			b.shooter = transform.root.gameObject;
 		}
 		if (fireSound) {

@@ -91,12 +91,13 @@ public class MatchRuleTests : MatchTest {
 	[Fact]
 	public void Explosion_FalloffTeamRuleAndRemoteCopies() {
 		Match("TDM");
-		PlayerDamage bob = Other("Bob", "Blue", new Vector3(50, 0, 50)).GetComponent<PlayerDamage>();
+		PlayerDamage bob = Other("Bob", "Blue", new Vector3(48, 0, 50)).GetComponent<PlayerDamage>();
 		PlayerDamage ann = Other("Ann", "Red", new Vector3(56, 0, 50)).GetComponent<PlayerDamage>();
 		Explode(new Vector3(53, 2.05f, 50), true);
 		Assert.Equal(100f, bob.currentHp);
 		Explode(new Vector3(53, 2.05f, 50));
-		Assert.Equal(100 - 30 - (1 - 2.75f / 6) * 100, bob.currentHp, 3);
+		// Each hit box in reach takes the blast at its own distance: the head and the body.
+		Assert.Equal(100 - 30 - (1 - 4.75f / 6) * 100 - 10 - (1 - System.MathF.Sqrt(4.5f * 4.5f + 0.25f * 0.25f) / 6) * 100, bob.currentHp, 3);
 		Assert.Equal(100f, ann.currentHp);
 	}
 

@@ -152,24 +152,40 @@ public class MatchTests : MatchTest {
 
 	[Fact]
 	public void Job21_Bullets() {
-		Match("YouVsBots");
-		MultiplayerAi bot = Bot("Zombie", new Vector3(50, 0, 30));
-		Shoot(Chest(bot) + Vector3.left * 5, Chest(bot), Menu.Player);
+		Match("TDM");
+		// Clear of the tank ahead of the Red spawn, the player fires his pistol straight ahead.
+		Run("hold D", "wait 0.5", "release D");
+		MultiplayerAi bot = Bot("Zombie", new Vector3(13, 0, 25));
+		Fire(1);
 		Assert.Equal(66, bot.health);
-		Assert.Equal(0, Mine["Kills"]);
-		Shoot(bot.transform.position + Vector3.up * 5, bot.transform.position, Menu.Player);
+		Fire(2);
 		Assert.True(bot == null);
-		Assert.Equal(1, Mine["Kills"]);
-		Assert.Equal(1, RoomProps["Team1Score"]);
-		Assert.Equal(1, Me.botkills);
-		Assert.Equal("+1 exp", Menu.expText.text);
+		Assert.Equal(new object[] { 1, 1, "+1 exp" }, new object[] { Mine["Kills"], Me.botkills, Menu.expText.text });
 		Assert.Contains(UnityEngine.Object.FindObjectsOfType<randomTexture>(), r => r.isRagdoll);
+		PlayerDamage bob = Other("Bob", "Blue", new Vector3(13, 0, 25)).GetComponent<PlayerDamage>();
+		Fire(1);
+		Assert.Equal(70f, bob.currentHp);
+		Fire(3);
+		Assert.True(bob.currentHp < 0);
+		Assert.Equal(new object[] { 2, 1 }, new object[] { Mine["Kills"], RoomProps["Team1Score"] });
+		// The muzzle turned back on the player: his own bullet spares him.
+		Menu.Player.GetComponentInChildren<WeaponSync>().firePoint.rotation = Quaternion.LookRotation(-Vector3.forward);
+		Fire(1);
+		Assert.Equal(100f, Menu.Player.GetComponent<PlayerDamage>().currentHp);
+	}
+
+	// Shots of the weapon in the local player's hand, each given the frames to reach its target.
+	static void Fire(int shots) {
+		for (int i = 0; i < shots; i++) {
+			Run("key mouse0");
+			Frames(3);
+		}
 	}
 
 	[Fact]
 	public void Job22_Explosions() {
 		Match("DM");
-		PlayerDamage ann = Other("Ann", "Red", new Vector3(53, 0, 30)).GetComponent<PlayerDamage>();
+		PlayerDamage ann = Other("Ann", "Red", new Vector3(55, 0, 30)).GetComponent<PlayerDamage>();
 		MultiplayerAi bot = Bot("Zombie", new Vector3(50, 0, 30));
 		PhotonNetwork.Instantiate("Rocket", new Vector3(40, 1, 30), Quaternion.LookRotation(Vector3.right), 0);
 		Assert.True(Until(() => bot == null));
@@ -355,8 +371,10 @@ public class MatchTests : MatchTest {
 
 	[Fact]
 	public void Job31_PlayerLookAndWeapons() {
+		PlayerPrefs.SetInt("first_time", 1);
+		for (int i = 0; i < 5; i++) PlayerPrefs.SetInt("loadoutslot_" + i, i == 0 || i == 3 ? i : -1);
 		Match("TDM");
-		Transform me = Menu.Player.transform, weapon = me.Find("Camera/Weapon");
+		Transform me = Menu.Player.transform, pistol = me.Find("Camera/Weapons/Pistol(Clone)"), sniper = me.Find("Camera/Weapons/Sniper(Clone)");
 		Run("hold D", "wait 0.5", "release D");
 		Assert.InRange(me.position.x, 12.9f, 13.1f);
 		Run("axis Mouse X 10", "axis Mouse Y 10");
@@ -367,21 +385,27 @@ public class MatchTests : MatchTest {
 		Assert.Equal(345f, me.Find("Camera").localEulerAngles.x, 2);
 		Run("key G");
 		Frames(1);
-		Assert.True(weapon.GetComponent<Flashlight>().flashLight.enabled);
-		Run("hold mouse1");
-		Frames(1);
-		Assert.True(weapon.GetComponent<WeaponScript>().aimed);
-		Assert.False(weapon.Find("Model").gameObject.activeSelf);
-		Run("release mouse1");
-		Frames(1);
-		Assert.True(weapon.Find("Model").gameObject.activeSelf);
+		Assert.True(me.Find("Camera/Weapons").GetComponent<Flashlight>().flashLight.enabled);
 		Run("key mouse0");
 		Frames(1);
-		Assert.True(weapon.GetComponent<Animation>().IsPlaying("Fire"));
-		weapon.GetComponent<WeaponScript>().reloadTime = 0.5f;
+		Assert.True(pistol.GetComponent<Animation>().IsPlaying("Fire"));
+		Assert.NotNull(Audio.instance.transform.Find("SOUND_PistolShot"));
+		Run("key 2");
+		Frames(1);
+		Assert.True(pistol.GetComponent<Animation>().IsPlaying("TakeOut"));
+		Assert.Equal(new[] { false, true }, new[] { pistol.gameObject.activeSelf, sniper.gameObject.activeSelf });
+		Assert.True(sniper.GetComponent<Animation>().IsPlaying("TakeIn"));
+		Run("hold mouse1");
+		Frames(1);
+		Assert.True(sniper.GetComponent<WeaponScript>().aimed);
+		Assert.False(sniper.Find("Model").gameObject.activeSelf);
+		Run("release mouse1");
+		Frames(1);
+		Assert.True(sniper.Find("Model").gameObject.activeSelf);
+		sniper.GetComponent<WeaponScript>().reloadTime = 0.5f;
 		Run("key r");
 		Frames(1);
-		Assert.Equal(2f, weapon.GetComponent<Animation>()["Reload"].speed);
+		Assert.Equal(2f, sniper.GetComponent<Animation>()["Reload"].speed);
 		randomTexture skin = Bot("Zombie", new Vector3(50, 0, 50)).GetComponent<randomTexture>();
 		Assert.Same(skin.possibleTextures[skin.activeTexture].legs, skin.leg02Mesh.material.GetTexture("_MainTex"));
 	}

@@ -35,6 +35,7 @@ namespace UnityEngine {
 		}
 
 		public static Object Instantiate(Object original) => EngineHost.Clone(original, null, false, default, default, true);
+		public static Object Instantiate(Object original, Transform parent) => EngineHost.Clone(original, parent, false, default, default, false);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => EngineHost.Clone(original, null, true, position, rotation, true);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
 			(T)Instantiate((Object)original, position, rotation);
