@@ -80,6 +80,7 @@ bool connectingToRoom = false;
     public static bool chooseserve = false;
 
     public List<Weapon> Loadout = new List<Weapon>();
+    public List<Weapon> OwnLoadout;
     public List<int> maxPlayersOptions = new List<int>();
     public List<int> timeOptions = new List<int>();
     private string roomexist = string.Empty;
@@ -148,6 +149,7 @@ bool connectingToRoom = false;
                 if (GameResources.instance.GameWeapons[i].AddOnStart)
                 {
                     Loadout.Add(GameResources.instance.GameWeapons[i]);
+                    PlayerPrefs.SetInt("loadoutslot_" + i, i);
                 }
             }
         }
@@ -398,6 +400,11 @@ bool connectingToRoom = false;
     void OnLeftRoom()
     {
         Debug.Log("Left room");
+        if (OwnLoadout != null)
+        {
+            Loadout = OwnLoadout;
+            OwnLoadout = null;
+        }
     }
     // ==================================================
     // ============================ PHOTON - FAILED JOIN ROOM

@@ -127,10 +127,10 @@ public class LobbyInterface : MonoBehaviour
 			gameObject.GetComponent<RankingPlayerSpot>().account = account;
 			gameObject.GetComponent<RankingPlayerSpot>().Feed();
 		}
-		for (int k = 0; k < RankingScrollRectContent.childCount; k++)
+		for (int k = 0; k < accounts.Length; k++)
 		{
-			RankingPlayerSpot component = RankingScrollRectContent.GetChild(k).GetComponent<RankingPlayerSpot>();
-			component.account.PositionInRanking = k;
+			RankingPlayerSpot component = RankingScrollRectContent.GetChild(RankingScrollRectContent.childCount - accounts.Length + k).GetComponent<RankingPlayerSpot>();
+			component.account.PositionInRanking = k + 1;
 			component.Rank.text = string.Empty+ component.account.PositionInRanking.ToString();
 		}
 	}

@@ -72,6 +72,7 @@ public class MatchSpot : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
                 foreach(Weapon wpn in ConnectMenu.instance.Loadout){
                     wpns. Add(GameResources.instance.GameWeapons[GameResources.instance.GameWeapons.IndexOf(wpn)]);
                 }
+                ConnectMenu.instance.OwnLoadout = wpns;
                 ConnectMenu.instance.Loadout.Clear();
                 ConnectMenu.instance.Loadout.Add(GameResources.instance.GameWeapons[0]);
                 ConnectMenu.instance.Loadout.Add(GameResources.instance.GameWeapons[1]);
@@ -91,6 +92,7 @@ public class MatchSpot : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
 					    foreach(Weapon wpn in ConnectMenu.instance.Loadout){
 						    wpns. Add(GameResources.instance.GameWeapons[GameResources.instance.GameWeapons.IndexOf(wpn)]);
 					    }
+					    ConnectMenu.instance.OwnLoadout = wpns;
 					    ConnectMenu.instance.Loadout.Clear();
 					    ConnectMenu.instance.Loadout.Add(GameResources.instance.GameWeapons[0]);
 					    ConnectMenu.instance.Loadout.Add(GameResources.instance.GameWeapons[1]);

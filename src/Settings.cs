@@ -39,7 +39,7 @@ public class Settings : MonoBehaviour {
 			}
 		}
 
-		if(PlayerPrefs.GetInt("quality") != 0){
+		if(PlayerPrefs.HasKey("quality")){
 			QualitySettings.SetQualityLevel(PlayerPrefs.GetInt("quality"));
 			ApplyFeedback();
 		}else{

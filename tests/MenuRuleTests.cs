@@ -190,6 +190,14 @@ public class MenuRuleTests : MenuTest {
 		Assert.True(Until(() => PhotonNetwork.room != null));
 		Assert.Equal("Locked", PhotonNetwork.room.name);
 		Assert.Equal(new[] { "Pistol", "Rifle", "Shotgun" }, Loadout());
+		// The loan ends with the match: the player's own weapons come back.
+		Assert.True(Until(() => Application.loadedLevelName == "Village"));
+		Assert.Equal("", Host.Execute("key Tab"));
+		Frames(1);
+		Click("Ingame/Menu/Disconnect");
+		Assert.True(Until(() => Application.loadedLevelName == "Main"));
+		Frames(1);
+		Assert.Equal(new[] { "Rifle" }, Loadout());
 	}
 
 	static void ShowLoadout() {
@@ -282,12 +290,12 @@ public class MenuRuleTests : MenuTest {
 	public void Settings_ClampedAndKept() {
 		Lobby();
 		Click("Lobby/Menu/Settings");
-		Click("Lobby/Settings/QualityPrevious");
+		Press("Lobby/Settings/QualityPrevious", 3);
 		Assert.Equal("", Host.Execute("slide Lobby/Settings/Sensitivity 0.01"));
 		Click("Lobby/Settings/Sensitivity");
 		Assert.Equal(0.1f, Settings.instance.Sensitivity);
 		Restart();
-		Assert.Equal("Medium", LobbyInterface.instance.QualityLevel.text);
+		Assert.Equal("Very Low", LobbyInterface.instance.QualityLevel.text);
 		Assert.Equal(0.1f, Settings.instance.Sensitivity);
 		Assert.Equal(0.1f, LobbyInterface.instance.Sensitivity.value);
 	}

@@ -182,6 +182,7 @@ public class MenuTests : MenuTest {
 		RankingPlayerSpot first = list.GetChild(0).GetComponent<RankingPlayerSpot>(), second = list.GetChild(1).GetComponent<RankingPlayerSpot>();
 		Assert.Equal("1. " + best.Split('@')[0], first.LevelAndUsername.text);
 		Assert.Equal("1000001", first.Kills.text);
+		Assert.Equal(new[] { "1", "2" }, new[] { first.Rank.text, second.Rank.text });
 		Assert.Equal("1. " + me.Split('@')[0], second.LevelAndUsername.text);
 		Assert.True(Until(() => WelcomeWindowBehaviour.instance.Statistics.text.StartsWith("Ranking: 1\n")));
 		Frames(1);
@@ -243,6 +244,15 @@ public class MenuTests : MenuTest {
 		Assert.Equal(0, PlayerPrefs.GetInt("loadoutslot_0"));
 		Restart();
 		Assert.Equal(new[] { "Pistol", "Rifle" }, Loadout());
+		// The start weapons are saved: one taken off, the others come back.
+		PlayerPrefs.DeleteKey("first_time");
+		EngineHost.Reset();
+		Lobby();
+		Click("Lobby/Menu/Loadout");
+		Frames(1);
+		Click("Lobby/Loadout/Rifle");
+		Restart();
+		Assert.Equal(new[] { "Pistol", "Shotgun" }, Loadout());
 	}
 
 	[Fact]
