@@ -48,6 +48,19 @@ public abstract class GameTest : IDisposable {
 		return true;
 	}
 
+	// What the program prints (Debug.Log, Application.OpenURL...) while act runs.
+	protected static string Log(Action act) {
+		StringWriter log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		try {
+			act();
+		} finally {
+			Console.SetOut(console);
+		}
+		return log.ToString();
+	}
+
 	public void Dispose() {
 		EngineHost.Reset();
 		File.Delete(prefsFile);

@@ -155,11 +155,15 @@ public class MatchRuleTests : MatchTest {
 		KillAll(waves, 2);
 		Assert.NotNull(Menu.Player);
 		Assert.Equal("The next wave begins in 10 seconds.", Text("Ingame/WaveHud/Countdown"));
+		// Wave 2 of 2 keeps to the manager's AI limit, and once won the manager stops without an error.
+		waves.maxAILimit = 1;
 		Run("wait 10.5");
 		Assert.Equal("Wave 2: they brought guns", Text("Ingame/WaveHud/Message"));
-		KillAll(waves, 2);
-		Assert.False(Hud.WinScreen.activeSelf);
+		Assert.Equal("Wave#: 2/2", Text("Ingame/WaveHud/Wave"));
 		KillAll(waves, 1);
+		KillAll(waves, 1);
+		Assert.False(Hud.WinScreen.activeSelf);
+		Assert.DoesNotContain("Exception", Log(() => KillAll(waves, 1)));
 		Assert.True(Hud.WinScreen.activeSelf);
 		Assert.Equal("Your Team Won!", Hud.WinText.text);
 		Assert.Equal(new[] { 1, 5 }, new[] { Me.gamesWon, Me.botkills });

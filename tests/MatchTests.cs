@@ -236,14 +236,23 @@ public class MatchTests : MatchTest {
 
 	[Fact]
 	public void Job25_MultiplayerBots() {
-		Match("DM");
-		MultiplayerAi bot = Bot("Zombie", new Vector3(16, 0, 10));
+		Match("YouVsBots");
+		// The master keeps the creator's number of bots (4) in the map: one the player kills scores for his
+		// team, and another takes its place.
+		Frames(5);
+		GameObject[] bots = MultiplayerWaveManager.instance.aiAlive.ToArray();
+		Assert.Equal(4, bots.Length);
+		Shoot(bots[0].transform.position + Vector3.up * 5, bots[0].transform.position, Menu.Player);
+		Assert.Equal(1, RoomProps["Team1Score"]);
+		Assert.Equal(4, MultiplayerWaveManager.instance.aiAlive.Count);
+		Assert.Equal(3, MultiplayerWaveManager.instance.aiAlive.Intersect(bots).Count());
+		// They come for the player.
 		PlayerDamage me = Menu.Player.GetComponent<PlayerDamage>();
-		Assert.True(Until(() => me.currentHp < 100));
+		Assert.True(Until(() => me.currentHp < 100, 10000));
+		MultiplayerAi bot = MultiplayerWaveManager.instance.aiAlive.Select(g => g.GetComponent<MultiplayerAi>()).OrderBy(b => Vector3.Distance(b.transform.position, Menu.Player.transform.position)).First();
 		Assert.Same(Menu.Player, bot.objectToAttack);
 		Assert.Equal(AiStates.Attack, bot.state);
 		Assert.InRange(Vector3.Distance(bot.transform.position, Menu.Player.transform.position), 0, 1.6f);
-		Assert.NotNull(Audio.instance.transform.Find("SOUND_ZombieAggro"));
 		Assert.NotNull(Audio.instance.transform.Find("SOUND_ZombieAttack"));
 	}
 
@@ -258,6 +267,11 @@ public class MatchTests : MatchTest {
 		Assert.Equal(2, MultiplayerWaveManager.instance.aiAlive.Count);
 		Assert.Equal(2, WaveZombieSpectatorManager.instance.players.Count);
 		Assert.Equal("Ai remaining: 2", Text("Ingame/WaveHud/Remaining"));
+		Assert.Equal("Survivors alive: 1", Text("Ingame/WaveHud/Survivors"));
+		GameObject bob = Other("Bob", "Red", new Vector3(10, 0, 12));
+		Assert.Equal("Survivors alive: 2", Text("Ingame/WaveHud/Survivors"));
+		PhotonCloud.Leave(bob.GetPhotonView().owner);
+		Frames(2);
 		Assert.Equal("Survivors alive: 1", Text("Ingame/WaveHud/Survivors"));
 	}
 

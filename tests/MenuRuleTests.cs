@@ -157,7 +157,6 @@ public class MenuRuleTests : MenuTest {
 		Assert.Same(Resources.Load<Sprite>("icons/3"), s0.RankSprite.sprite);
 	}
 
-	// Another leaderboard (a click on Played, Won, Kills or Level) numbers its places as the first one did.
 	[Fact]
 	public void JoinMatch_Branches() {
 		Lobby("open eu Full Desert DM 2 Ann Bob", "open eu Newer Desert DM Version=2", "open eu Locked Village Survival Password=secret");

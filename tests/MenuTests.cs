@@ -44,19 +44,6 @@ public abstract class MenuTest : GameTest {
 		Frames(2);
 	}
 
-	// What the program prints (Debug.Log, Application.OpenURL...) while act runs.
-	protected static string Log(Action act) {
-		StringWriter log = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(log);
-		try {
-			act();
-		} finally {
-			Console.SetOut(console);
-		}
-		return log.ToString();
-	}
-
 	protected static string Popup { get { return Feedback.instance.FeedbackObj.activeSelf ? Feedback.instance.FeedbackText.text : null; } }
 	protected static Account Me { get { return Authentication.instance.MyAccount; } }
 
@@ -253,6 +240,13 @@ public class MenuTests : MenuTest {
 		Click("Lobby/Loadout/Rifle");
 		Restart();
 		Assert.Equal(new[] { "Pistol", "Shotgun" }, Loadout());
+		// The loadout goes into the match: the spawned player holds the Pistol, the Shotgun put away.
+		Lobby();
+		Click("Lobby/Menu/Create");
+		Click("Lobby/Create/CreateRoom");
+		Assert.True(Until(() => RoomMultiplayerMenu.instance && RoomMultiplayerMenu.instance.Player));
+		WeaponScript[] held = RoomMultiplayerMenu.instance.Player.GetComponentsInChildren<WeaponScript>(true);
+		Assert.Equal(new[] { "Pistol(Clone)True", "Shotgun(Clone)False" }, held.Select(w => w.name + w.gameObject.activeSelf));
 	}
 
 	[Fact]
