@@ -112,8 +112,7 @@ public static class MapScene {
 		FloatingImage marker = B.Add<Image>("Marker", t).gameObject.AddComponent<FloatingImage>();
 		marker.anchorGo = flag;
 		marker.offset = new Vector3(0, 3.5f, 0);
-		// The blocked check aims at RoomMultiplayerMenu.Player, which a singleplayer map always has.
-		marker.DontShowWhenBlocked = !online;
+		marker.DontShowWhenBlocked = true;
 		B.Text("Label", marker.transform, "Objective");
 
 		Transform hud = B.Obj("WaveHud", t).transform;

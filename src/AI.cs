@@ -339,6 +339,10 @@ public class AI : MonoBehaviour {
                     if (state == States.Attack && navMeshAgent.remainingDistance < navMeshAgent.stoppingDistance && isAttacking)
                     {
                         Audio.instance.PlaySound(attackSound, soundVolume, transform.position);
+                        if (objectToAttack && objectToAttack.GetComponent<PlayerDamage>())
+                        {
+                            objectToAttack.GetComponent<PlayerDamage>().ICEDoDamage(damage);
+                        }
                     }
                     else
                     {

@@ -2,8 +2,8 @@
  * Keeps a UI marker pinned over a world object on screen and hides it while that object is outside
  * the main camera's view. Start moves the marker under the first Canvas found, and Update then
  * repositions or hides it each frame. When DontShowWhenBlocked is set, a raycast from the anchor
- * toward the local player must hit the player before the marker shows. The marker destroys itself
- * once its anchor is gone.
+ * toward the local player must hit the player before the marker shows (with no local player it stays
+ * hidden). The marker destroys itself once its anchor is gone.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -33,7 +33,7 @@ public class FloatingImage : MonoBehaviour
                 return;
             }
 
-            if (CanBeSeenByCamera(anchorGo))
+            if (RoomMultiplayerMenu.instance.Player && CanBeSeenByCamera(anchorGo))
             {
                 // The aim point sits near the top of the player's controller, 0.2 units below its
                 // height above the pivot.

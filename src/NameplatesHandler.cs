@@ -19,18 +19,16 @@ public class NameplatesHandler : MonoBehaviour {
 			Nameplate np = NamePlates.Find(n => n.player.name == controllersInScene[i].photonView.owner.name);
 			if(np == null){
 				//Create new plate for this and add it to list
-				if(PhotonNetwork.playerList[i].name == controllersInScene[i].photonView.owner.name){
-					if(PhotonNetwork.playerList[i] != PhotonNetwork.player){
-						Nameplate newnp = new Nameplate();
-						newnp.player = PhotonNetwork.playerList[i];
-						newnp.controller = controllersInScene[i];
-						GameObject plateObject = (GameObject)Instantiate(NameplatePrefab, Vector3.zero, Quaternion.identity);
-						newnp.plateUI = plateObject.GetComponent<NameplateBehaviour>();
-						newnp.plateUI.transform.SetParent(transform);
-						newnp.plateUI.transform.SetAsLastSibling();
-						newnp.plateUI.controller = controllersInScene[i].transform;
-						NamePlates.Add(newnp);
-					}
+				if(controllersInScene[i].photonView.owner != PhotonNetwork.player){
+					Nameplate newnp = new Nameplate();
+					newnp.player = controllersInScene[i].photonView.owner;
+					newnp.controller = controllersInScene[i];
+					GameObject plateObject = (GameObject)Instantiate(NameplatePrefab, Vector3.zero, Quaternion.identity);
+					newnp.plateUI = plateObject.GetComponent<NameplateBehaviour>();
+					newnp.plateUI.transform.SetParent(transform);
+					newnp.plateUI.transform.SetAsLastSibling();
+					newnp.plateUI.controller = controllersInScene[i].transform;
+					NamePlates.Add(newnp);
 				}
 			}else{
 				if(np.controller == null){

@@ -38,8 +38,8 @@ public class PlayerDamage : Photon.MonoBehaviour {
 	}
 
 	void CreditKill() {
-		GameResources.instance.GetExp(GameResources.instance.ExpForKill);
 		Authentication.instance.MyAccount.kills++;
+		GameResources.instance.GetExp(GameResources.instance.ExpForKill);
 
 		CountUp("Kills");
 
@@ -89,7 +89,6 @@ public class PlayerDamage : Photon.MonoBehaviour {
 		if (AmmoDisplay.instance && AmmoDisplay.instance.mode == AmmoDisplayMode.Vehicle) {
 			Settings.instance.Sensitivity = Settings.instance.OriginalSensitivity;
 		}
-		RoomMultiplayerMenu.instance.Player = null;
 		IngameInterface.instance.FeedScoreboard();
 		IngameInterface.instance.SetScreen(1);
 		PhotonNetwork.Destroy(gameObject);

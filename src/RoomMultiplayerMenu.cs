@@ -17,7 +17,7 @@ public class RoomMultiplayerMenu : MonoBehaviour {
 	public Team team_1 = new Team();
 	public Team team_2 = new Team();
 
-	// The local player's object; null while dead or not in a team.
+	// The local player's object; null while dead (once the destroy takes effect at the end of the frame) or not in a team.
 	public GameObject Player;
 	public bool isPaused;
 	public int team1Score;
@@ -32,6 +32,8 @@ public class RoomMultiplayerMenu : MonoBehaviour {
 	private float rankUpShown;
 	private float expShown;
 	private bool roundOver;
+	// Set once the player has spawned in this match: Kills and Deaths carry over respawns, not matches.
+	private bool spawned;
 
 	void Awake() {
 		instance = this;
@@ -98,7 +100,7 @@ public class RoomMultiplayerMenu : MonoBehaviour {
 		} else {
 			Authentication.instance.MyAccount.gamesLost++;
 		}
-		AudioClip clip = won ? IngameInterface.instance.WinSound : IngameInterface.instance.LoseSound;
+		AudioClip clip = won ? IngameInterface.instance.WinSound : IngameInterface.instance.WinText.text == "Draw!" ? IngameInterface.instance.DrawSound : IngameInterface.instance.LoseSound;
 		if (clip) {
 			Audio.instance.PlaySound(clip, 1, transform.position);
 		}
@@ -156,8 +158,9 @@ public class RoomMultiplayerMenu : MonoBehaviour {
 		ExitGames.Client.Photon.Hashtable properties = new ExitGames.Client.Photon.Hashtable();
 		properties["TeamName"] = teamName;
 		properties["level"] = Authentication.instance.MyAccount.level;
-		properties["Kills"] = ToInt(PhotonNetwork.player.customProperties["Kills"]);
-		properties["Deaths"] = ToInt(PhotonNetwork.player.customProperties["Deaths"]);
+		properties["Kills"] = spawned ? ToInt(PhotonNetwork.player.customProperties["Kills"]) : 0;
+		properties["Deaths"] = spawned ? ToInt(PhotonNetwork.player.customProperties["Deaths"]) : 0;
+		spawned = true;
 		properties["Ping"] = PhotonNetwork.GetPing();
 		PhotonNetwork.player.SetCustomProperties(properties);
 

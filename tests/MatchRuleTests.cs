@@ -44,6 +44,19 @@ public class MatchRuleTests : MatchTest {
 		Assert.Equal(2, Mine["level"]);
 	}
 
+	// A kill that ranks up pushes the account's progress with that kill counted.
+	[Fact]
+	public void GetExp_RankUpOnAKillPushesTheKill() {
+		string user = MenuTest.NewAccount();
+		Match("DM");
+		Me.IsGuest = false;
+		Me.token = MenuTest.Post("login.php", "username", user, "password", Encryption.Encrypt("pw")).Split(';')[1];
+		GameResources.instance.GetExp(1);
+		HeadShots(Other("Bob", "Blue", new Vector3(50, 0, 50)), 3);
+		Assert.Equal(2, Me.level);
+		Assert.True(Until(() => MenuTest.Stored(user)[1] == "1"));
+	}
+
 	[Fact]
 	public void Bullet_BotAggroAndKillingBlow() {
 		Match("YouVsBots");
@@ -84,7 +97,7 @@ public class MatchRuleTests : MatchTest {
 		Shoot(chest + Vector3.forward * 1.5f, chest, null, false, true);
 		Assert.Equal(40f, me.currentHp);
 		for (int i = 0; i < 5 && Menu.Player; i++) Shoot(chest + Vector3.forward * 1.5f, chest, null, false, true);
-		Assert.Null(Menu.Player);
+		Assert.True(Menu.Player == null);
 		Assert.Equal(1, RoomProps["Team2Score"]);
 	}
 
@@ -140,6 +153,7 @@ public class MatchRuleTests : MatchTest {
 		Assert.True(Hud.WinScreen.activeSelf);
 		Assert.Equal(new[] { 1, won }, new[] { Me.gamesPlayed, Me.gamesWon });
 		Assert.Equal(text, Hud.WinText.text);
+		Assert.Equal(text == "Draw!", Audio.instance.transform.Find("SOUND_Draw") != null);
 	}
 
 	[Fact]
@@ -152,7 +166,7 @@ public class MatchRuleTests : MatchTest {
 		Frames(1);
 		Assert.Equal("Survivors alive: 0", Text("Ingame/WaveHud/Survivors"));
 		KillAll(waves, 2);
-		Assert.NotNull(Menu.Player);
+		Assert.True(Menu.Player != null);
 		Assert.Equal("The next wave begins in 10 seconds.", Text("Ingame/WaveHud/Countdown"));
 		Run("wait 10.5");
 		Assert.Equal("Wave 2: they brought guns", Text("Ingame/WaveHud/Message"));
@@ -198,10 +212,11 @@ public class MatchRuleTests : MatchTest {
 		Assert.Same(Menu.Player, tank.PlayerInside);
 		Explode(tank.transform.position + Vector3.up);
 		Assert.True(tank == null);
-		Assert.Null(Menu.Player);
+		Assert.True(Menu.Player == null);
 		Assert.Equal(1, Mine["Deaths"]);
 		Assert.Equal(1.5f, Settings.instance.Sensitivity);
 		Run("wait 9");
+		Assert.Null(Object.FindObjectOfType<ExplosionDamage>());
 		Assert.Null(Object.FindObjectOfType<VehicleBehaviour>());
 		Run("wait 1.5");
 		Assert.Equal(10f, Object.FindObjectOfType<VehicleBehaviour>().transform.position.x);

@@ -82,9 +82,14 @@ public abstract class MatchTest : GameTest {
 public class MatchTests : MatchTest {
 	[Fact]
 	public void Job17_SpawnAndHud() {
+		// The counts of a match played before stay on the player; a new match starts at 0, a respawn keeps them.
+		PhotonNetwork.player.SetCustomProperties(new Hashtable { { "Kills", 3 }, { "Deaths", 1 } });
 		Match("TDM");
 		Assert.Equal("Red", Mine["TeamName"]);
 		Assert.Equal(new object[] { 1, 0, 0 }, new[] { Mine["level"], Mine["Kills"], Mine["Deaths"] });
+		Mine["Kills"] = 2;
+		Menu.SpawnPlayer("Red");
+		Assert.Equal(2, Mine["Kills"]);
 		Assert.NotNull(Mine["Ping"]);
 		Assert.Equal("Red", Menu.Player.GetComponent<PlayerNetworkController>().playerTeam);
 		Assert.Equal(new Vector3(10, 0, 10), Menu.Player.transform.position);
@@ -315,6 +320,8 @@ public class MatchTests : MatchTest {
 	public void Job29_NameplatesAndMarkers() {
 		Match("TDM");
 		GameObject ann = Other("Ann", "Red", new Vector3(14, 0, 20), 3);
+		// Cid, still choosing a team, has no player object: each object is paired with its own owner.
+		PhotonCloud.JoinLocalRoom("Cid", new Hashtable());
 		Other("Bob", "Blue", new Vector3(20, 0, 20));
 		Frames(2);
 		NameplateBehaviour annPlate = Plate("Ann");
@@ -323,10 +330,22 @@ public class MatchTests : MatchTest {
 		Assert.Equal("rank 3", annPlate.transform.GetChild(0).GetComponent<Image>().sprite.name);
 		Assert.Equal(Camera.main.WorldToScreenPoint(ann.transform.position + Vector3.up * 2), annPlate.transform.position);
 		Assert.False(Plate("Bob").gameObject.activeSelf);
+		// Bob leaves: his object goes before the room drops him, and his plate with him.
+		PhotonCloud.Leave(PhotonNetwork.otherPlayers.Last());
+		Frames(1);
+		Assert.DoesNotContain(NameplatesHandler.instance.NamePlates, n => n.player.name == "Bob");
 
+		// At the Red spawn the tank blocks the flag from the player; in the open the marker shows.
 		FloatingImage marker = UnityEngine.Object.FindObjectOfType<FloatingImage>();
+		Assert.Equal(0f, marker.GetComponent<CanvasRenderer>().GetAlpha());
+		Menu.Player.transform.position = new Vector3(30, 0, 30);
+		Frames(1);
 		Assert.Equal(255f, marker.GetComponent<CanvasRenderer>().GetAlpha());
 		Assert.Equal(Camera.main.WorldToScreenPoint(marker.anchorGo.transform.position + marker.offset), marker.transform.position);
+		// While the local player is dead the marker is hidden, as when blocked.
+		Menu.Player.GetComponent<PlayerDamage>().TotalDamage(101);
+		Frames(2);
+		Assert.Equal(0f, marker.GetComponent<CanvasRenderer>().GetAlpha());
 		marker.anchorGo.transform.position = new Vector3(45, 0, -60);
 		Frames(1);
 		Assert.Equal(0f, marker.GetComponent<CanvasRenderer>().GetAlpha());
@@ -397,6 +416,7 @@ public class MatchTests : MatchTest {
 		Assert.True(Until(() => Vector3.Distance(ai.transform.position, Menu.Player.transform.position) < 3));
 		Run("hold D", "wait 0.1", "release D");
 		Assert.True(Until(() => Audio.instance.transform.Find("SOUND_AIAttack") != null));
+		Assert.Equal(90f, Menu.Player.GetComponent<PlayerDamage>().currentHp);
 	}
 
 	[Fact]

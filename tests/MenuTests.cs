@@ -65,7 +65,7 @@ public abstract class MenuTest : GameTest {
 	}
 
 	// A form posted to the sign-in stand-in itself (UseSignIn points http_proxy at it).
-	protected static string Post(string page, params string[] fields) {
+	internal static string Post(string page, params string[] fields) {
 		WWWForm form = new WWWForm();
 		for (int i = 0; i < fields.Length; i += 2) form.AddField(fields[i], fields[i + 1]);
 		WWW www = new WWW(Environment.GetEnvironmentVariable("http_proxy") + "/" + page, form);
@@ -73,7 +73,7 @@ public abstract class MenuTest : GameTest {
 		return www.text;
 	}
 
-	protected static string NewAccount(string password = "pw", params string[] stats) {
+	internal static string NewAccount(string password = "pw", params string[] stats) {
 		UseSignIn();
 		string user = NewUser();
 		Post("register.php", "username", user, "password", Encryption.Encrypt(password));
@@ -85,7 +85,7 @@ public abstract class MenuTest : GameTest {
 	}
 
 	// The account as the stand-in stores it: username;kills;deaths;level;played;won;lost;zombieKills;botKills.
-	protected static string[] Stored(string user) {
+	internal static string[] Stored(string user) {
 		return Post("leaderboard.php", "id", "Played").Split(' ').Select(r => r.Split(';')).First(r => r[0] == user);
 	}
 

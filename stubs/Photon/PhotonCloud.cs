@@ -39,8 +39,8 @@ public static class PhotonCloud {
 		return PhotonNetwork.Spawn(owner, prefabName, position, rotation, null);
 	}
 
-	// The player leaves its room: their objects go, a leaving master hands over (OnMasterClientSwitched),
-	// then OnPhotonPlayerDisconnected. The local player leaves as LeaveRoom does.
+	// The player leaves its room: their objects go (at once, before the room drops the player), a leaving
+	// master hands over (OnMasterClientSwitched), then OnPhotonPlayerDisconnected. The local player leaves as LeaveRoom does.
 	public static void Leave(PhotonPlayer player) {
 		Room room = player.room;
 		if (room == null) return;
@@ -48,14 +48,14 @@ public static class PhotonCloud {
 			PhotonNetwork.LeaveRoom();
 			return;
 		}
+		foreach (PhotonView v in new System.Collections.Generic.List<PhotonView>(PhotonNetwork.views.Values))
+			if (room == PhotonNetwork.room && v != null && v.instantiated && v.ownerId == player.ID) UnityEngine.Object.DestroyImmediate(v.gameObject);
 		room.RemovePlayer(player);
 		if (room.playerCount == 0) PhotonNetwork.RoomsOf(room.region).Remove(room);
 		if (room != PhotonNetwork.room) {
 			room.UpdateMaster();
 			return;
 		}
-		foreach (PhotonView v in new System.Collections.Generic.List<PhotonView>(PhotonNetwork.views.Values))
-			if (v != null && v.instantiated && v.ownerId == player.ID) PhotonNetwork.DestroyObject(v.gameObject);
 		if (room.UpdateMaster()) PhotonNetwork.Send("OnMasterClientSwitched", room.Master);
 		PhotonNetwork.Send("OnPhotonPlayerDisconnected", player);
 	}

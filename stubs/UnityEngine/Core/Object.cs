@@ -29,6 +29,7 @@ namespace UnityEngine {
 
 		public static void Destroy(Object obj) => Destroy(obj, 0);
 		public static void Destroy(Object obj, float t) { if (!IsNull(obj)) EngineHost.QueueDestroy(obj, t); }
+		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) EngineHost.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj) {
 			GameObject g = obj as GameObject ?? (obj as Component)?.go;
 			if (g != null && g.transform.root.gameObject.kind == 0) g.transform.root.gameObject.kind = 1;
