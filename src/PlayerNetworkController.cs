@@ -1,8 +1,8 @@
 /*
  * Sits on the player prefab. On start it takes its team from its owner's TeamName and registers with
- * the survivors list, which it leaves when its object goes. A copy owned by another player gets no input and no camera of ours: its motor
- * and ladder script are turned off and its camera object deactivated (this is done on Start, once
- * the network has given the copy its owner). Other clients learn by RPC when the player gets into a
+ * the survivors list, which it leaves when its object goes. A copy owned by another player gets no
+ * input and no camera of ours: its motor and ladder script are turned off and its camera object
+ * deactivated (this is done on Start, once the network has given the copy its owner). Other clients learn by RPC when the player gets into a
  * vehicle (its copy is hidden) and where it got out (shown again there).
  */
 using UnityEngine;

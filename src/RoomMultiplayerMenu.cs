@@ -3,8 +3,8 @@
  * the master starts the round by setting the room's Team1Score and Team2Score to 0 and its StartTime.
  * It spawns the local player on a team (player properties TeamName, level, Kills, Deaths, Ping),
  * armed with the lobby's loadout, counts the teams, in YouVsBots keeps the creator's number of bots in
- * the map (the master spawns them as the wave manager does), and every frame counts the round down from the room's RoundDuration (minutes),
- * feeding IngameInterface's time and score texts. At the end it shows the win screen and counts the
+ * the map (the master spawns them as the wave manager does), and every frame counts the round down
+ * from the room's RoundDuration (minutes), feeding IngameInterface's time and score texts. At the end it shows the win screen and counts the
  * account's games played, won or lost. With no room (a singleplayer map) it does nothing networked.
  */
 using System.Collections.Generic;
@@ -22,7 +22,8 @@ public class RoomMultiplayerMenu : MonoBehaviour {
 	public Team team_1 = new Team();
 	public Team team_2 = new Team();
 
-	// The local player's object; null while dead (once the destroy takes effect at the end of the frame) or not in a team.
+	// The local player's object; null while dead (once the destroy takes effect at the end of the frame)
+	// or not in a team.
 	public GameObject Player;
 	public bool isPaused;
 	public int team1Score;

@@ -48,8 +48,9 @@ public static class PhotonCloud {
 			PhotonNetwork.LeaveRoom();
 			return;
 		}
-		foreach (PhotonView v in new System.Collections.Generic.List<PhotonView>(PhotonNetwork.views.Values))
-			if (room == PhotonNetwork.room && v != null && v.instantiated && v.ownerId == player.ID) UnityEngine.Object.DestroyImmediate(v.gameObject);
+		if (room == PhotonNetwork.room)
+			foreach (PhotonView v in new System.Collections.Generic.List<PhotonView>(PhotonNetwork.views.Values))
+				if (v != null && v.instantiated && v.ownerId == player.ID) UnityEngine.Object.DestroyImmediate(v.gameObject);
 		room.RemovePlayer(player);
 		if (room.playerCount == 0) PhotonNetwork.RoomsOf(room.region).Remove(room);
 		if (room != PhotonNetwork.room) {
