@@ -5,7 +5,8 @@
 // Pivots: the player and the bots stand on their feet (MultiplayerAi measures its reach pivot to pivot); the
 // singleplayer AI is centred 1 above the ground, so that its line of sight to the player's feet clears the ground. The player's colliders are stacked so that each check finds what
 // it looks for: its controller (tagged Player) is bare below 0.6, the "Capsule" that bot bullets look for
-// wraps the chest a little wider, and the head is a HitBox on top; both HitBoxes take players' shots.
+// wraps the chest a little wider, and the head is a HitBox on top; both HitBoxes take players' shots
+// (a shot's 50 points, at most 30 on the body).
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
@@ -26,6 +27,7 @@ public static class Prefabs {
 		GameObject groundHit = Impact("Ground"), metalHit = Impact("Metal");
 		GameObject bullet = Build.Prefab("Bullet", go => {
 			Bullet b = go.AddComponent<Bullet>();
+			b.damage = 50;
 			b.aiDamage = 34;
 			b.aiHeadshotDamage = 100;
 			b.HitSound = Sound("BulletHit", 0.3f);
@@ -85,12 +87,12 @@ public static class Prefabs {
 			c.height = 1.2f;
 			HitBox body = capsule.AddComponent<HitBox>();
 			body.playerDamage = damage;
-			body.maxDamage = 10;
+			body.maxDamage = 30;
 			GameObject head = Child(go, "Head", 0, 2.05f, 0);
 			Box(head, Vector3.zero, new Vector3(0.5f, 0.5f, 0.5f));
 			HitBox hb = head.AddComponent<HitBox>();
 			hb.playerDamage = damage;
-			hb.maxDamage = 30;
+			hb.maxDamage = 100;
 			Child(go, "Body", 0, 1, 0).AddComponent<SkinnedMeshRenderer>();
 
 			GameObject cam = Child(go, "Camera", 0, 1.6f, 0);

@@ -19,8 +19,8 @@ public class AI : MonoBehaviour {
         navMeshAgent = GetComponentInChildren<NavMeshAgent>();
         animation = GetComponentInChildren<Animation>();
 
-        aggroSound = aggroSounds[Random.Range(0, aggroSounds.Length - 1)];
-        attackSound = attackSounds[Random.Range(0, attackSounds.Length - 1)];
+        aggroSound = aggroSounds[Random.Range(0, aggroSounds.Length)];
+        attackSound = attackSounds[Random.Range(0, attackSounds.Length)];
 
         orignStopDist = navMeshAgent.stoppingDistance;
     }
@@ -95,6 +95,7 @@ public class AI : MonoBehaviour {
     public WalkClip[] walkClips;
     public AttackClip[] attackClips;
     private WalkClip walkClip;
+    private AttackClip attackClip;
     private float defaultSpeed;
 
     private GameObject player;
@@ -394,7 +395,7 @@ public class AI : MonoBehaviour {
 
     IEnumerator ToggleAttack()
     {
-        yield return new WaitForSeconds(GetClip("Attack").animationClip.length + 0.1f);
+        yield return new WaitForSeconds(attackClip.animationClip.length + 0.1f);
 
         isAttacking = false;
     }
@@ -404,9 +405,7 @@ public class AI : MonoBehaviour {
         var randomPos = center + (Random.onUnitSphere.normalized * range);
 
         NavMeshHit nmHit = new NavMeshHit();
-        NavMesh.SamplePosition(randomPos, out nmHit, 1.0f, -1);
-
-        result = nmHit.position;
+        result = NavMesh.SamplePosition(randomPos, out nmHit, 1.0f, -1) ? nmHit.position : center;
     }
 
     private Clip GetClip(string id)
@@ -414,13 +413,14 @@ public class AI : MonoBehaviour {
         if (id == "Attack") {
 			AttackClip clp = attackClips [Random.Range (0, attackClips.Length)];
 			secondsToDoAttack = clp.secondsToDoAttack;
+			attackClip = clp;
 			return clp;
 		} 
         else if (id == "Walk")
         {
             if (walkClip == null)
             {
-                walkClip = walkClips[Random.Range(0, walkClips.Length - 1)];
+                walkClip = walkClips[Random.Range(0, walkClips.Length)];
 
                 defaultSpeed = walkClip.walkSpeed;
             }
@@ -441,9 +441,10 @@ public class AI : MonoBehaviour {
 
     private void CrossFade(string clipName)
     {
-        animation[GetClip(clipName).animationClip.name].wrapMode = GetClip(clipName).wrapMode;
-        animation[GetClip(clipName).animationClip.name].speed = GetClip(clipName).speed;
-        animation.CrossFade(GetClip(clipName).animationClip.name);
+        Clip clip = GetClip(clipName);
+        animation[clip.animationClip.name].wrapMode = clip.wrapMode;
+        animation[clip.animationClip.name].speed = clip.speed;
+        animation.CrossFade(clip.animationClip.name);
     }
 
     public void ApplyDamage(int dmg) {

@@ -73,12 +73,14 @@ public class ExplosionDamage : MonoBehaviour
                     //Destroy bots logic
                     else if (hit.transform.root.GetComponent<AI>())
                     {
-                        // Bots with the AI component take the truncated damage directly, with no
-                        // XP or kill credit.
+                        // Bots with the AI component take the truncated damage directly; a kill
+                        // credits XP and the account kill count.
                         AI ai = hit.transform.root.GetComponent<AI>();
-                        if (ai.health - (int)hitPoints <= 0)
+                        if (ai.health > 0 && ai.health - (int)hitPoints <= 0)
                         {
                             ai.ApplyDamage((int)hitPoints);
+                            GameResources.instance.GetExp(ai.KillReward);
+                            Authentication.instance.MyAccount.kills++;
                         }
                         else
                         {

@@ -152,7 +152,7 @@ public class HelicopterBehaviour : Photon.MonoBehaviour
     void OnDrawGizmos()
     {
         Gizmos.color = Color.cyan;
-        Gizmos.DrawLine(transform.position + (transform.up * 0.25f), Vector3.down * 0.5f);
+        Gizmos.DrawLine(transform.position + (transform.up * 0.25f), transform.position + (transform.up * 0.25f) + Vector3.down * 0.5f);
     }
 
     private Vector3 remotePos;

@@ -14,6 +14,6 @@ public class HitBox : MonoBehaviour
     public void ApplyDamage(float damage)
     {
         
-        playerDamage.TotalDamage(damage + maxDamage);
+        playerDamage.TotalDamage(Mathf.Min(damage, maxDamage));
     }
 }

@@ -81,8 +81,8 @@ public class MultiplayerAi : Photon.MonoBehaviour {
             }
             else
             {
-                int attackSoundIndex = Random.Range(0, attackSounds.Length-1);
-                int aggroSoundIndex = Random.Range(0, aggroSounds.Length - 1);
+                int attackSoundIndex = Random.Range(0, attackSounds.Length);
+                int aggroSoundIndex = Random.Range(0, aggroSounds.Length);
 
                 photonView.RPC("SetAttackSound", PhotonTargets.AllBuffered, attackSoundIndex);
                 photonView.RPC("SetAggroSound", PhotonTargets.AllBuffered, aggroSoundIndex);
@@ -95,7 +95,7 @@ public class MultiplayerAi : Photon.MonoBehaviour {
     {
         if (i >= attackSounds.Length)
         {
-            attackSound = attackSounds[Random.Range(0, attackSounds.Length-1)];
+            attackSound = attackSounds[Random.Range(0, attackSounds.Length)];
         }
         else
         {
@@ -107,7 +107,7 @@ public class MultiplayerAi : Photon.MonoBehaviour {
     {
         if (i >= aggroSounds.Length)
         {
-            aggroSound = aggroSounds[Random.Range(0, aggroSounds.Length - 1)];
+            aggroSound = aggroSounds[Random.Range(0, aggroSounds.Length)];
         }
         else
         {
@@ -184,7 +184,6 @@ public class MultiplayerAi : Photon.MonoBehaviour {
                         if (Vector3.Distance(transform.position, go.transform.position) < Vector3.Distance(transform.position, newPlayerToAttack.transform.position))
                         {
                             newPlayerToAttack = go;
-                            break;
                         }
                     }
                     else
@@ -320,7 +319,7 @@ public class MultiplayerAi : Photon.MonoBehaviour {
                 RaycastHit rhit;
                 Physics.Raycast(ws.firePoint.position, obPos - ws.firePoint.position, out rhit, navMeshAgent.stoppingDistance + 1f);
                 Debug.DrawLine(ws.firePoint.position, ws.firePoint.position + (obPos - ws.firePoint.position) * (navMeshAgent.stoppingDistance + 1f), Color.green);
-                if (Vector3.Angle(new Vector3(transform.position.x,transform.position.y,0), new Vector3(objectToAttack.transform.position.x, objectToAttack.transform.position.y, 0)) <= 90f && rhit.transform && rhit.transform.root.transform.GetComponent<PlayerDamage>())
+                if (Vector3.Angle(transform.forward, objectToAttack.transform.position - transform.position) <= 90f && rhit.transform && rhit.transform.root.transform.GetComponent<PlayerDamage>())
                 {
                     navMeshAgent.Stop();
 
@@ -519,7 +518,7 @@ public class MultiplayerAi : Photon.MonoBehaviour {
         }
     }
     IEnumerator ToggleAttack() {
-		yield return new WaitForSeconds(GetClip("Attack").animationClip.length + 0.1f);
+		yield return new WaitForSeconds(animation.clip.length + 0.1f);
 		isAttacking = false;
 	}
 
@@ -559,7 +558,7 @@ public class MultiplayerAi : Photon.MonoBehaviour {
         {
             if (walkClip == null)
             {
-                walkClip = walkClips[Random.Range(0, walkClips.Length-1)];
+                walkClip = walkClips[Random.Range(0, walkClips.Length)];
 
                 defaultSpeed = walkClip.walkSpeed;
             }
@@ -646,13 +645,13 @@ public class MultiplayerAi : Photon.MonoBehaviour {
             photonView.RPC("PlaySound", PhotonTargets.All, "React");
             yield return new WaitForSeconds(GetClip("React").animationClip.length / (GetClip("React").speed));
             state = AiStates.Idle;
+            navMeshAgent.Resume();
         }
     }
     public static void RandomPointOnNavMesh(Vector3 center, float range, out Vector3 result) {
         Vector3 randomPoint = center + Random.onUnitSphere.normalized * range;
         UnityEngine.AI.NavMeshHit hit;
-		UnityEngine.AI.NavMesh.SamplePosition (randomPoint, out hit, 1.0f, UnityEngine.AI.NavMesh.AllAreas);
-		result = hit.position;
+		result = UnityEngine.AI.NavMesh.SamplePosition (randomPoint, out hit, 1.0f, UnityEngine.AI.NavMesh.AllAreas) ? hit.position : center;
 	}
 
 	public GameObject hitMark;

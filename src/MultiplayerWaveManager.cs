@@ -153,9 +153,10 @@ public class MultiplayerWaveManager : Photon.PunBehaviour
     [PunRPC]
     void WaveStarted(int i)
     {
-        if (zombieWaves.Count > currentWave - 1)
+        int wave = PhotonNetwork.isMasterClient ? 0 : currentWave - 1;
+        if (zombieWaves.Count > wave)
         {
-            GetComponent<AudioSource>().clip = zombieWaves[currentWave - 1].sound;
+            GetComponent<AudioSource>().clip = zombieWaves[wave].sound;
             GetComponent<AudioSource>().Play();
         }
     }
@@ -281,7 +282,7 @@ public class MultiplayerWaveManager : Photon.PunBehaviour
                     }
                 }
 
-                int randSpawn = UnityEngine.Random.Range(0, zombieWaves[0].spawnPoints.Count - 1);
+                int randSpawn = UnityEngine.Random.Range(0, zombieWaves[0].spawnPoints.Count);
                 int randAi = new System.Random(DateTime.Now.Millisecond).Next(0, zombieWaves[0].Ai.Count);
                 GameObject ai = PhotonNetwork.Instantiate(zombieWaves[0].Ai[randAi].prefab.name,
                     zombieWaves[0].spawnPoints[randSpawn].position, Quaternion.identity, 0);

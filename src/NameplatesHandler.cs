@@ -53,6 +53,7 @@ public class NameplatesHandler : MonoBehaviour {
 			if(!found){
 				Destroy(NamePlates[i].plateUI.gameObject);
 				NamePlates.Remove(NamePlates[i]);
+				i--;
 			}
 		}
 		//Check visibility of plates for ons on the camera

@@ -16,6 +16,7 @@ public class Projectile : MonoBehaviour
 	
 	ContactPoint contact;
 	Quaternion rotation;
+	bool killed;
 
 	[HideInInspector]
 	public bool isRemote;
@@ -60,6 +61,9 @@ public class Projectile : MonoBehaviour
 
 	void Kill()
 	{
+		if (killed)
+			return;
+		killed = true;
 		// The explosion's up axis follows the surface normal from the last collision.
 		GameObject explosionGameobject = (GameObject)Instantiate (explosion, transform.position, rotation);
 		explosionGameobject.GetComponent<ExplosionDamage>().isRemote = isRemote;

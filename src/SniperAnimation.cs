@@ -1,7 +1,8 @@
 /*
  * Plays sniper viewmodel clips by name on the sibling Animation component. It offers a restartable
  * fire clip, take-in and take-out clips, and a three-part reload queued behind whatever is already
- * playing. Awake starts the idle clip and sets every clip's wrap mode to Loop.
+ * playing. Awake starts the idle clip, loops it and the reload clips, and plays fire, take-in and
+ * take-out once.
  */
 using UnityEngine;
 
@@ -38,9 +39,9 @@ public class SniperAnimation : MonoBehaviour
 		GetComponent<Animation>()[ReloadMiddle].wrapMode = WrapMode.Loop;
 		GetComponent<Animation>()[ReloadEnd].wrapMode = WrapMode.Loop;
 
-		GetComponent<Animation>()[Shoot].wrapMode = WrapMode.Loop;
-		GetComponent<Animation>()[TakeIn].wrapMode = WrapMode.Loop;
-		GetComponent<Animation>()[TakeOut].wrapMode = WrapMode.Loop;
+		GetComponent<Animation>()[Shoot].wrapMode = WrapMode.Once;
+		GetComponent<Animation>()[TakeIn].wrapMode = WrapMode.Once;
+		GetComponent<Animation>()[TakeOut].wrapMode = WrapMode.Once;
 	}
 	
 	public void Fire()

@@ -19,7 +19,7 @@ public class VehicleBehaviour : Photon.MonoBehaviour
     public float mSteerForce = 10.0f;//turning power
     float mBrakeForce = 500;//brake power
     public float mMaxSpeed = 10.0f;//max speed allowed
-    public bool RestrictSpeed = true;//do we allow it to exceed the mMaxSpeed?
+    public bool RestrictSpeed = true;//do we keep it within the mMaxSpeed?
 
     public List<VehicleWeaponSet> Weapons = new List<VehicleWeaponSet>();//list of weapons defining what weapons the vehicle got to shoot
     public VehicleWeaponSet CurWeapon;//the current weapon set we are currently using
@@ -53,7 +53,7 @@ public class VehicleBehaviour : Photon.MonoBehaviour
         r.constraints = RigidbodyConstraints.None;//unlock the rigidbody constraints
         //Center of mass
         GetComponent<Rigidbody>().centerOfMass = CenterOfMass;
-        if (GetComponent<Rigidbody>().velocity.magnitude > mMaxSpeed)
+        if (RestrictSpeed && GetComponent<Rigidbody>().velocity.magnitude > mMaxSpeed)
         {//keeping the speed at constant so the vehicle won't get crazy
             GetComponent<Rigidbody>().velocity = (GetComponent<Rigidbody>().velocity.normalized * mMaxSpeed);
         }

@@ -110,7 +110,7 @@ public class MatchRuleTests : MatchTest {
 		Assert.Equal(100f, bob.currentHp);
 		Explode(new Vector3(53, 2.05f, 50));
 		// Each hit box in reach takes the blast at its own distance: the head and the body.
-		Assert.Equal(100 - 30 - (1 - 4.75f / 6) * 100 - 10 - (1 - System.MathF.Sqrt(4.5f * 4.5f + 0.25f * 0.25f) / 6) * 100, bob.currentHp, 3);
+		Assert.Equal(100 - (1 - 4.75f / 6) * 100 - (1 - System.MathF.Sqrt(4.5f * 4.5f + 0.25f * 0.25f) / 6) * 100, bob.currentHp, 3);
 		Assert.Equal(100f, ann.currentHp);
 	}
 

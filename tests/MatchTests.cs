@@ -200,6 +200,11 @@ public class MatchTests : MatchTest {
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<ExplosionDamage>());
 		Run("wait 3");
 		Assert.Null(UnityEngine.Object.FindObjectOfType<ExplosionDamage>());
+		// A rocket that meets two walls in the same step explodes once.
+		for (int i = 0; i < 2; i++) new GameObject("Wall").AddComponent<BoxCollider>().transform.position = new Vector3(45, 1, 60);
+		PhotonNetwork.Instantiate("Rocket", new Vector3(40, 1, 60), Quaternion.LookRotation(Vector3.right), 0);
+		Assert.True(Until(() => UnityEngine.Object.FindObjectOfType<ExplosionDamage>() != null));
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<ExplosionDamage>());
 	}
 
 	[Fact]
@@ -435,6 +440,9 @@ public class MatchTests : MatchTest {
 		Run("release mouse1");
 		Frames(1);
 		Assert.True(sniper.Find("Model").gameObject.activeSelf);
+		// The sniper's shot plays once.
+		Run("key mouse0", "wait 0.5");
+		Assert.False(sniper.GetComponent<Animation>().IsPlaying("Fire"));
 		sniper.GetComponent<WeaponScript>().reloadTime = 0.5f;
 		Run("key r");
 		Frames(1);
@@ -448,6 +456,12 @@ public class MatchTests : MatchTest {
 		Singleplayer();
 		AI ai = UnityEngine.Object.FindObjectOfType<AI>();
 		Assert.NotNull(Save.Instance);
+		// Two attack clips of their own speeds: each attack plays one at its own speed.
+		Animation anim = ai.GetComponentInChildren<Animation>();
+		AttackClip second = new AttackClip { name = "Attack2", animationClip = new AnimationClip("Attack2", 1), wrapMode = WrapMode.Once, speed = 3, secondsToDoAttack = 0.5f };
+		anim.AddClip(second.animationClip, "Attack2");
+		ai.attackClips = new[] { ai.attackClips[0], second };
+		ai.attackClips[0].speed = 2;
 		Run("hold D", "wait 0.5", "release D", "hold W", "wait 1", "release W");
 		Assert.True(Until(() => ai.state == AI.States.Attack));
 		Assert.Same(Menu.Player, ai.objectToAttack);
@@ -455,6 +469,18 @@ public class MatchTests : MatchTest {
 		Run("hold D", "wait 0.1", "release D");
 		Assert.True(Until(() => Audio.instance.transform.Find("SOUND_AIAttack") != null));
 		Assert.Equal(90f, Menu.Player.GetComponent<PlayerDamage>().currentHp);
+		for (int i = 0; i < 300; i++) {
+			Frames(1);
+			foreach (AnimationState s in anim)
+				if (s.enabled && s.name.StartsWith("Attack")) Assert.Equal(s.name == "Attack2" ? 3 : 2, s.speed);
+		}
+		Assert.True(Menu.Player.GetComponent<PlayerDamage>().currentHp < 60);
+		// A blast that kills it credits the kill and its experience.
+		UnityEngine.Object.Instantiate(Resources.Load("Explosion"), ai.transform.position, Quaternion.identity);
+		Frames(2);
+		Assert.True(ai == null);
+		Assert.Equal(1, Me.kills);
+		Assert.Equal(2, Me.level);
 	}
 
 	[Fact]
