@@ -13,9 +13,9 @@ public class MenuButtonHandler : MonoBehaviour 	{
 	public void SetButton(MenuButton origin){
 		//Find existing same kind
 		MenuButtonProperty found = ActiveButtons.Find(b => b.kind == origin.kind);
+		ActiveButtons.Remove(found);
 		if(found != null && found.button != null){
 			found.button.SetButtonUnSelected();	
-			ActiveButtons.Remove(found);
 		}else{
 			Debug.Log("No existing buttons of the same kind found during lookup");
 		}

@@ -458,6 +458,10 @@ public class Authentication : MonoBehaviour
                 {
                     Feedback.ShowPopup("We have sent you a recovery email please check your inbox/spam folders.", 2f);
                 }
+                else
+                {
+                    Feedback.ShowPopup("No account uses that email address.", 2f);
+                }
             }
         }
     }

@@ -244,7 +244,7 @@ bool connectingToRoom = false;
 
       
         
-            if (PhotonNetwork.connected && allRooms.Length != PhotonNetwork.GetRoomList().Length)
+            if (PhotonNetwork.connected)
             {
                 allRooms = PhotonNetwork.GetRoomList();
             }
