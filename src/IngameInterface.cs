@@ -112,14 +112,14 @@ public class IngameInterface : MonoBehaviour
 		{
 			UnityEngine.Object.Destroy (item.gameObject);
 		}
-		foreach (Transform item2 in ScoreBoard.TeamBContent)
+		foreach (Transform item in ScoreBoard.TeamBContent)
 		{
-			UnityEngine.Object.Destroy (item2.gameObject);
+			UnityEngine.Object.Destroy (item.gameObject);
 		}
 
-        foreach (Transform item3 in DMBoard.ScrollContent)
+        foreach (Transform item in DMBoard.ScrollContent)
         {
-            UnityEngine.Object.Destroy(item3.gameObject);
+            UnityEngine.Object.Destroy(item.gameObject);
         }
 			
 		for (int i = 0; i < PhotonNetwork.otherPlayers.Length; i++)

@@ -120,18 +120,17 @@ public class LobbyInterface : MonoBehaviour
 		}
 		for (int j = 0; j < accounts.Length; j++)
 		{
-			LeaderboardAccount account = accounts [j];
-			GameObject gameObject = UnityEngine.Object.Instantiate (RankingSlot, Vector3.zero, Quaternion.identity);
-			gameObject.transform.SetParent(RankingScrollRectContent.transform);
-			gameObject.transform.SetAsLastSibling();
-			gameObject.GetComponent<RankingPlayerSpot>().account = account;
-			gameObject.GetComponent<RankingPlayerSpot>().Feed();
+			GameObject slot = UnityEngine.Object.Instantiate (RankingSlot, Vector3.zero, Quaternion.identity);
+			slot.transform.SetParent(RankingScrollRectContent.transform);
+			slot.transform.SetAsLastSibling();
+			slot.GetComponent<RankingPlayerSpot>().account = accounts [j];
+			slot.GetComponent<RankingPlayerSpot>().Feed();
 		}
 		for (int k = 0; k < accounts.Length; k++)
 		{
-			RankingPlayerSpot component = RankingScrollRectContent.GetChild(RankingScrollRectContent.childCount - accounts.Length + k).GetComponent<RankingPlayerSpot>();
-			component.account.PositionInRanking = k + 1;
-			component.Rank.text = string.Empty+ component.account.PositionInRanking.ToString();
+			RankingPlayerSpot spot = RankingScrollRectContent.GetChild(RankingScrollRectContent.childCount - accounts.Length + k).GetComponent<RankingPlayerSpot>();
+			spot.account.PositionInRanking = k + 1;
+			spot.Rank.text = spot.account.PositionInRanking.ToString();
 		}
 	}
 
@@ -167,10 +166,10 @@ public class LobbyInterface : MonoBehaviour
 		LobbyInfo.text = "> Lobby -> " + ConnectMenu.instance.regionConnected;
 		for (int i = 0; i < ConnectMenu.instance.allRooms.Length; i++)
 		{
-			GameObject obj = UnityEngine.Object.Instantiate(MatchSlot, Vector3.zero, Quaternion.identity);
-			obj.transform.SetParent(FindMatchScrollRectContent.transform);
-			obj.transform.SetAsLastSibling();
-			obj.GetComponent<MatchSpot>().Feed(ConnectMenu.instance.allRooms[i]);
+			GameObject slot = UnityEngine.Object.Instantiate(MatchSlot, Vector3.zero, Quaternion.identity);
+			slot.transform.SetParent(FindMatchScrollRectContent.transform);
+			slot.transform.SetAsLastSibling();
+			slot.GetComponent<MatchSpot>().Feed(ConnectMenu.instance.allRooms[i]);
 		}
 	}
 
@@ -301,8 +300,7 @@ public class LobbyInterface : MonoBehaviour
 	public void UpdateMapPreview()
 	{
 		MapName.text = "Map: " + ConnectMenu.instance.allMaps[ConnectMenu.instance.selectedMap].mapName;
-		Sprite sprite = Sprite.Create(ConnectMenu.instance.allMaps[ConnectMenu.instance.selectedMap].mapPreview, new Rect(0f, 0f, ConnectMenu.instance.allMaps[ConnectMenu.instance.selectedMap].mapPreview.width, ConnectMenu.instance.allMaps[ConnectMenu.instance.selectedMap].mapPreview.height), Vector2.zero);
-		MapPreview.sprite = sprite;
+		MapPreview.sprite = Sprite.Create(ConnectMenu.instance.allMaps[ConnectMenu.instance.selectedMap].mapPreview, new Rect(0f, 0f, ConnectMenu.instance.allMaps[ConnectMenu.instance.selectedMap].mapPreview.width, ConnectMenu.instance.allMaps[ConnectMenu.instance.selectedMap].mapPreview.height), Vector2.zero);
 	}
 
 	public void SetCustomPlayerName(InputField playerNameField)
