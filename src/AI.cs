@@ -111,7 +111,7 @@ public class AI : MonoBehaviour {
         if (RoomMultiplayerMenu.instance) {
             if (!player || !player.GetComponent<CharacterController>())
             {
-                GameObject tmp = (GameObject)GameObject.FindGameObjectWithTag("Player");
+                GameObject tmp = GameObject.FindGameObjectWithTag("Player");
                 if (tmp)
                 {
                     player = tmp.transform.root.gameObject;
@@ -504,7 +504,7 @@ public class AI : MonoBehaviour {
 
         Destroy(gameObject);
 
-        var go = Instantiate(ragdoll, transform.position, transform.rotation) as GameObject;
+        var go = Instantiate(ragdoll, transform.position, transform.rotation);
 
         if (GetComponent<randomTexture>())
         {

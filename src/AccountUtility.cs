@@ -253,7 +253,7 @@ public static class AccountUtility
 
         try
         {
-            account.username = split[index].ToString();
+            account.username = split[index];
             account.kills = int.Parse(split[index + 1]);
             account.deaths = int.Parse(split[index + 2]);
             account.level = int.Parse(split[index + 3]);

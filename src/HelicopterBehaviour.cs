@@ -99,7 +99,7 @@ public class HelicopterBehaviour : Photon.MonoBehaviour
                         IsShooting = true;
                         for (int i = 0; i < CurWeapon.ShootPos.Length; i++)
                         {
-                            GameObject p = (GameObject)Instantiate(CurWeapon.Projectile, CurWeapon.ShootPos[i].position, Quaternion.LookRotation(lastMousePos - CurWeapon.ShootPos[i].position));
+                            GameObject p = Instantiate(CurWeapon.Projectile, CurWeapon.ShootPos[i].position, Quaternion.LookRotation(lastMousePos - CurWeapon.ShootPos[i].position));
                             Audio.instance.PlaySound(CurWeapon.clip, 0.5f, CurWeapon.ShootPos[i].position);
                             if (p.GetComponent<Bullet>() != null)
                             {
@@ -111,7 +111,7 @@ public class HelicopterBehaviour : Photon.MonoBehaviour
                         IsShooting = false;
                         for (int i = 0; i < CurWeapon.ShootPos.Length; i++)
                         {
-                            GameObject p = (GameObject)PhotonNetwork.Instantiate(CurWeapon.Projectile.name, CurWeapon.ShootPos[i].position, Quaternion.LookRotation(lastMousePos - CurWeapon.ShootPos[i].position), 0);
+                            GameObject p = PhotonNetwork.Instantiate(CurWeapon.Projectile.name, CurWeapon.ShootPos[i].position, Quaternion.LookRotation(lastMousePos - CurWeapon.ShootPos[i].position), 0);
                         }
 
 
@@ -189,7 +189,7 @@ public class HelicopterBehaviour : Photon.MonoBehaviour
             {
                 for (int i = 0; i < CurWeapon.ShootPos.Length; i++)
                 {
-                    GameObject p = (GameObject)Instantiate(CurWeapon.Projectile, CurWeapon.ShootPos[i].position, Quaternion.LookRotation(lastMousePos - CurWeapon.ShootPos[i].position));
+                    GameObject p = Instantiate(CurWeapon.Projectile, CurWeapon.ShootPos[i].position, Quaternion.LookRotation(lastMousePos - CurWeapon.ShootPos[i].position));
                     Audio.instance.PlaySound(CurWeapon.clip, 0.5f, CurWeapon.ShootPos[i].position);
                 }
                 timer = 0f;

@@ -23,7 +23,7 @@ public class NameplatesHandler : MonoBehaviour {
 					Nameplate newnp = new Nameplate();
 					newnp.player = controllersInScene[i].photonView.owner;
 					newnp.controller = controllersInScene[i];
-					GameObject plateObject = (GameObject)Instantiate(NameplatePrefab, Vector3.zero, Quaternion.identity);
+					GameObject plateObject = Instantiate(NameplatePrefab, Vector3.zero, Quaternion.identity);
 					newnp.plateUI = plateObject.GetComponent<NameplateBehaviour>();
 					newnp.plateUI.transform.SetParent(transform);
 					newnp.plateUI.transform.SetAsLastSibling();

@@ -65,7 +65,7 @@ public class Projectile : MonoBehaviour
 			return;
 		killed = true;
 		// The explosion's up axis follows the surface normal from the last collision.
-		GameObject explosionGameobject = (GameObject)Instantiate (explosion, transform.position, rotation);
+		GameObject explosionGameobject = Instantiate (explosion, transform.position, rotation);
 		explosionGameobject.GetComponent<ExplosionDamage>().isRemote = isRemote;
 
 		ParticleEmitter emitter = GetComponentInChildren<ParticleEmitter>();

@@ -12,7 +12,7 @@ public class WeaponSync : MonoBehaviour {
 	public float fireVolume = 1f;
 
 	public void Fire(bool firedByAi) {
-		GameObject shot = (GameObject)Instantiate(bullet, firePoint.position, firePoint.rotation);
+		GameObject shot = Instantiate(bullet, firePoint.position, firePoint.rotation);
 		Bullet b = shot.GetComponent<Bullet>();
 		if (b) {
 			b.firedByAi = firedByAi;
