@@ -1,7 +1,7 @@
 /*
  * Moves a bullet in a straight line each frame and raycasts the stretch it covered, so a fast shot
  * cannot skip through thin colliders. On the first hit it pushes rigidbodies and spawns impact
- * prefabs. It then branches by target: bot-fired hits on a player's "Capsule" deal a fixed 10,
+ * prefabs. It then branches by target: bot-fired hits on a player's "Capsule" deal damageIfFiredByAI,
  * MultiplayerAi bots take body or headshot damage by RPC with kill, XP and score credit, and
  * players with a HitBox get an ApplyDamage message. Kills and team scores go through the Photon
  * player and room custom properties "Kills", "Team1Score" and "Team2Score".
@@ -106,7 +106,7 @@ public class Bullet : MonoBehaviour
                 {
                     // A bot bullet that would drop the player below zero HP counts as a bot kill
                     // in YouVsBots and raises Team2Score before the damage lands.
-                    if (hit.transform.root.GetComponent<PlayerDamage>().currentHp - 10f < 0f && (string)PhotonNetwork.room.customProperties["GameMode"] == "YouVsBots")
+                    if (hit.transform.root.GetComponent<PlayerDamage>().currentHp - damageIfFiredByAI < 0f && (string)PhotonNetwork.room.customProperties["GameMode"] == "YouVsBots")
                     {
                         int valueIncrease = (int)PhotonNetwork.room.customProperties["Team2Score"];
                         valueIncrease++;
@@ -119,7 +119,7 @@ public class Bullet : MonoBehaviour
 
                         PhotonNetwork.room.SetCustomProperties(playerProperties);
                     }
-                    hit.transform.root.GetComponent<PlayerDamage>().ICEDoDamage(10f);
+                    hit.transform.root.GetComponent<PlayerDamage>().ICEDoDamage(damageIfFiredByAI);
                     return;
                 }
                 // The local player's own bullet hitting the local player returns here, with no
