@@ -1,4 +1,4 @@
-// The rules, branches and error paths the match jobs rest on (experience, bullets, explosions, teams, round end,
+// The rules, branches and error paths the match features rest on (experience, bullets, explosions, teams, round end,
 // waves, vehicles, player damage, remote copies, the player's motor, the bots), played in the example's map scenes.
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// One test per match job of JOBS.md (17-35: the map scenes), played through the example's scenes, prefabs and commands.
+// One test per match feature (the map scenes), played through the example's scenes, prefabs and commands.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -81,7 +81,7 @@ public abstract class MatchTest : GameTest {
 
 public class MatchTests : MatchTest {
 	[Fact]
-	public void Job17_SpawnAndHud() {
+	public void SpawnAndHud() {
 		// The counts of a match played before stay on the player; a new match starts at 0, a respawn keeps them.
 		PhotonNetwork.player.SetCustomProperties(new Hashtable { { "Kills", 3 }, { "Deaths", 1 } });
 		Match("TDM");
@@ -100,7 +100,7 @@ public class MatchTests : MatchTest {
 	}
 
 	[Fact]
-	public void Job18_Scoreboard() {
+	public void Scoreboard() {
 		Match("TDM");
 		Other("Bob", "Blue", new Vector3(30, 0, 10));
 		Run("key Tab");
@@ -119,7 +119,7 @@ public class MatchTests : MatchTest {
 	}
 
 	[Fact]
-	public void Job19_IngameMenu() {
+	public void IngameMenu() {
 		Match("TDM");
 		Run("key Tab");
 		Frames(1);
@@ -143,7 +143,7 @@ public class MatchTests : MatchTest {
 	}
 
 	[Fact]
-	public void Job20_RoundEnd() {
+	public void RoundEnd() {
 		Match("DM", Enumerable.Repeat("click Lobby/Create/RoundTime/Previous", 5).ToArray());
 		Assert.Equal(1, RoomProps["RoundDuration"]);
 		Run("wait 59");
@@ -156,7 +156,7 @@ public class MatchTests : MatchTest {
 	}
 
 	[Fact]
-	public void Job21_Bullets() {
+	public void Bullets() {
 		Match("TDM");
 		// Clear of the tank ahead of the Red spawn, the player fires his pistol straight ahead.
 		Run("hold D", "wait 0.5", "release D");
@@ -188,7 +188,7 @@ public class MatchTests : MatchTest {
 	}
 
 	[Fact]
-	public void Job22_Explosions() {
+	public void Explosions() {
 		Match("DM");
 		PlayerDamage ann = Other("Ann", "Red", new Vector3(55, 0, 30)).GetComponent<PlayerDamage>();
 		MultiplayerAi bot = Bot("Zombie", new Vector3(50, 0, 30));
@@ -208,7 +208,7 @@ public class MatchTests : MatchTest {
 	}
 
 	[Fact]
-	public void Job23_ExperienceAndRank() {
+	public void ExperienceAndRank() {
 		Match("DM");
 		GameResources.instance.GetExp(1);
 		Assert.Equal(1f, Me.experience);
@@ -225,7 +225,7 @@ public class MatchTests : MatchTest {
 	}
 
 	[Fact]
-	public void Job24_PlayerDamageAndDeath() {
+	public void PlayerDamageAndDeath() {
 		Match("TDM");
 		GameObject me = Menu.Player;
 		Run("hold S");
@@ -245,7 +245,7 @@ public class MatchTests : MatchTest {
 	}
 
 	[Fact]
-	public void Job25_MultiplayerBots() {
+	public void MultiplayerBots() {
 		Match("YouVsBots");
 		// The master keeps the creator's number of bots (4) in the map: one the player kills scores for his
 		// team, and another takes its place.
@@ -267,7 +267,7 @@ public class MatchTests : MatchTest {
 	}
 
 	[Fact]
-	public void Job26_SurvivalWaves() {
+	public void SurvivalWaves() {
 		Match("Survival");
 		Assert.Equal(2, ConnectMenu.instance.maxAi);
 		Frames(5);
@@ -286,7 +286,7 @@ public class MatchTests : MatchTest {
 	}
 
 	[Fact]
-	public void Job27_Vehicles() {
+	public void Vehicles() {
 		Match("TDM");
 		Frames(2);
 		VehicleBehaviour tank = UnityEngine.Object.FindObjectOfType<VehicleBehaviour>();
@@ -319,7 +319,7 @@ public class MatchTests : MatchTest {
 	}
 
 	[Fact]
-	public void Job28_Helicopter() {
+	public void Helicopter() {
 		Match("TDM");
 		Run("key Tab");
 		Frames(1);
@@ -352,7 +352,7 @@ public class MatchTests : MatchTest {
 	}
 
 	[Fact]
-	public void Job29_NameplatesAndMarkers() {
+	public void NameplatesAndMarkers() {
 		Match("TDM");
 		GameObject ann = Other("Ann", "Red", new Vector3(14, 0, 20), 3);
 		// Cid, still choosing a team, has no player object: each object is paired with its own owner.
@@ -392,7 +392,7 @@ public class MatchTests : MatchTest {
 	}
 
 	[Fact]
-	public void Job30_Ladder() {
+	public void Ladder() {
 		Singleplayer();
 		Transform me = Menu.Player.transform;
 		Run("hold W");
@@ -408,7 +408,7 @@ public class MatchTests : MatchTest {
 	}
 
 	[Fact]
-	public void Job31_PlayerLookAndWeapons() {
+	public void PlayerLookAndWeapons() {
 		PlayerPrefs.SetInt("first_time", 1);
 		for (int i = 0; i < 5; i++) PlayerPrefs.SetInt("loadoutslot_" + i, i == 0 || i == 3 ? i : -1);
 		Match("TDM");
@@ -452,7 +452,7 @@ public class MatchTests : MatchTest {
 	}
 
 	[Fact]
-	public void Job32_SingleplayerBot() {
+	public void SingleplayerBot() {
 		Singleplayer();
 		AI ai = UnityEngine.Object.FindObjectOfType<AI>();
 		Assert.NotNull(Save.Instance);
@@ -484,7 +484,7 @@ public class MatchTests : MatchTest {
 	}
 
 	[Fact]
-	public void Job33_ContinueToNextMap() {
+	public void ContinueToNextMap() {
 		Singleplayer();
 		Assert.Equal(3, Save.Instance.maxAi);
 		Run("click Singleplayer/Continue");
@@ -500,7 +500,7 @@ public class MatchTests : MatchTest {
 	}
 
 	[Fact]
-	public void Job34_WavesFromSavedData() {
+	public void WavesFromSavedData() {
 		Singleplayer();
 		XmlSaveWavesContainer saved = JsonUtility.FromJson<XmlSaveWavesContainer>(JsonUtility.ToJson(Save.Instance.waves));
 		Wave first = new Wave(saved.xsw[0].msg, saved.xsw[0].Ai), second = new Wave(saved.xsw[1].msg, saved.xsw[1].Ai);
@@ -511,7 +511,7 @@ public class MatchTests : MatchTest {
 	}
 
 	[Fact]
-	public void Job35_SmallBehaviours() {
+	public void SmallBehaviours() {
 		Match("DM");
 		Transform mill = GameObject.Find("Props/Windmill").transform, reloading = GameObject.Find("Ingame/Reloading").transform;
 		Assert.Single(GameObject.Find("Props/Crates").transform.Cast<Transform>(), c => c.gameObject.activeSelf);

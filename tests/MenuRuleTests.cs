@@ -1,4 +1,4 @@
-// The rules, branches and error paths the menu jobs rest on (sign-in, account data, ranking, match list, loadout,
+// The rules, branches and error paths the menu features rest on (sign-in, account data, ranking, match list, loadout,
 // steppers, settings) and the mends that touch the menus.
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// One test per menu job of JOBS.md (1-16: scenes LOGIN and Main), played through the example's scenes and commands.
+// One test per menu feature (scenes LOGIN and Main), played through the example's scenes and commands.
 using System;
 using System.IO;
 using System.Linq;
@@ -103,7 +103,7 @@ public abstract class MenuTest : GameTest {
 
 public class MenuTests : MenuTest {
 	[Fact]
-	public void Job01_PlayAsGuest() {
+	public void PlayAsGuest() {
 		PlayerPrefs.SetString("CustomName", "Ace");
 		PlayerPrefs.SetInt("Level", 3);
 		PlayerPrefs.SetInt("Kills", 7);
@@ -127,7 +127,7 @@ public class MenuTests : MenuTest {
 	}
 
 	[Fact]
-	public void Job02_Register() {
+	public void RegisterAccount() {
 		UseSignIn();
 		PlayerPrefs.SetInt("Kills", 5);
 		Start();
@@ -143,7 +143,7 @@ public class MenuTests : MenuTest {
 	}
 
 	[Fact]
-	public void Job03_LogIn() {
+	public void LogInToAccount() {
 		string user = NewAccount("pw", "kills", "10");
 		PlayerPrefs.SetInt("Kills", 4);
 		Start();
@@ -158,7 +158,7 @@ public class MenuTests : MenuTest {
 	}
 
 	[Fact]
-	public void Job04_LeaderboardAndRank() {
+	public void LeaderboardAndRank() {
 		string best = NewAccount("pw", "kills", "1000001");
 		string me = NewAccount("pw", "kills", "1000000", "gamesPlayed", "1000000");
 		Start();
@@ -177,7 +177,7 @@ public class MenuTests : MenuTest {
 	}
 
 	[Fact]
-	public void Job05_PushProgress() {
+	public void PushProgress() {
 		string user = NewAccount();
 		Start();
 		LogIn(user, "pw");
@@ -189,7 +189,7 @@ public class MenuTests : MenuTest {
 	}
 
 	[Fact]
-	public void Job06_RecoverPassword() {
+	public void RecoverPassword() {
 		string user = NewAccount();
 		Start();
 		Type("Canvas/Login/Main/Recover", "not-an-address");
@@ -199,7 +199,7 @@ public class MenuTests : MenuTest {
 	}
 
 	[Fact]
-	public void Job07_ConnectToRegion() {
+	public void ConnectToRegion() {
 		ConnectMenu.chooseserve = false;
 		Lobby("open eu Busy Desert DM 8 Ann Bob");
 		Assert.Equal("Europe", ConnectMenu.instance.regionConnected);
@@ -218,7 +218,7 @@ public class MenuTests : MenuTest {
 	}
 
 	[Fact]
-	public void Job08_Loadout() {
+	public void ChooseLoadout() {
 		PlayerPrefs.SetInt("first_time", 1);
 		for (int i = 0; i < 5; i++) PlayerPrefs.SetInt("loadoutslot_" + i, i == 1 || i == 2 ? i : -1);
 		Lobby();
@@ -250,7 +250,7 @@ public class MenuTests : MenuTest {
 	}
 
 	[Fact]
-	public void Job09_CreateMatch() {
+	public void CreateMatch() {
 		Lobby();
 		Click("Lobby/Menu/Create");
 		Click("Lobby/Create/Modes/TDM");
@@ -278,7 +278,7 @@ public class MenuTests : MenuTest {
 	}
 
 	[Fact]
-	public void Job10_FindAndJoinMatch() {
+	public void FindAndJoinMatch() {
 		Lobby("open eu Open Desert DM", "open eu Locked Village DM Password=secret", "open eu Elsewhere Moon DM");
 		Assert.True(Until(() => Spot("Open") != null && Spot("Locked") != null));
 		Assert.Null(Spot("Elsewhere"));
@@ -301,7 +301,7 @@ public class MenuTests : MenuTest {
 	}
 
 	[Fact]
-	public void Job11_Settings() {
+	public void ChangeSettings() {
 		Lobby();
 		Click("Lobby/Menu/Settings");
 		LobbyInterface li = LobbyInterface.instance;
@@ -327,7 +327,7 @@ public class MenuTests : MenuTest {
 	}
 
 	[Fact]
-	public void Job12_PlayerName() {
+	public void PlayerName() {
 		Lobby();
 		Type("Lobby/Player/Name", "Zed");
 		Assert.Equal("Zed", PlayerPrefs.GetString("CustomName"));
@@ -341,7 +341,7 @@ public class MenuTests : MenuTest {
 	}
 
 	[Fact]
-	public void Job13_LobbyScreens() {
+	public void LobbyScreens() {
 		PlayerPrefs.SetInt("GamesPlayed", 3);
 		PlayerPrefs.SetInt("Kills", 2);
 		Lobby();
@@ -358,7 +358,7 @@ public class MenuTests : MenuTest {
 	}
 
 	[Fact]
-	public void Job14_Popups() {
+	public void Popups() {
 		Start();
 		Feedback.ShowPopup("Saved", 1f);
 		Frames(30);
@@ -395,7 +395,7 @@ public class MenuTests : MenuTest {
 	}
 
 	[Fact]
-	public void Job15_SiteLockLinksAds() {
+	public void SiteLockLinksAds() {
 		string text = Log(() => {
 			Lobby();
 			Click("Lobby/Menu/Credits");
@@ -411,7 +411,7 @@ public class MenuTests : MenuTest {
 	}
 
 	[Fact]
-	public void Job16_PasswordHash() {
+	public void PasswordHash() {
 		const string hash = "5ebe2294ecd0e0f08eab7690d2a6ee69";
 		Assert.Equal(hash, Encryption.Encrypt("secret"));
 		UseSignIn();
