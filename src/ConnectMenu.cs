@@ -129,7 +129,7 @@ bool connectingToRoom = false;
             PlayerPrefs.SetInt("first_time", 1);
         }
 
-        bool deafultLoadout = false;
+        bool savedLoadout = false;
 
         int maxSlots = 3;
 
@@ -138,11 +138,11 @@ bool connectingToRoom = false;
             if (Loadout.Count < maxSlots && PlayerPrefs.GetInt("loadoutslot_" + i) != -1)
             {
                 Loadout.Add(GameResources.instance.GameWeapons[PlayerPrefs.GetInt("loadoutslot_" + i)]);
-                deafultLoadout = true;
+                savedLoadout = true;
             }
         }
 
-        if (!deafultLoadout)
+        if (!savedLoadout)
         {
             for (int i = 0; i < GameResources.instance.GameWeapons.Count; i++)
             {
